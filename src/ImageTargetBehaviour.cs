@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete subclass so Unity can attach it; all behaviour is inherited.
+/// </summary>
+public class ImageTargetBehaviour : ImageTargetAbstractBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete subclass so Unity can attach it; all behaviour is inherited.
+/// </summary>
+public class VirtualButtonBehaviour : VirtualButtonAbstractBehaviour
+{
+
+}
