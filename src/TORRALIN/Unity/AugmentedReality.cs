@@ -135,7 +135,7 @@ namespace TORRALIN.Unity
             Initialized = false;
             Enabled = true;
             Markers = new Dictionary<string, Marker>();
-            CameraObject = Manager.Instantiate("Prefabs/ARCamera", "ARCamera");
+            CameraObject = Manager.Instantiate("Prefabs/ARCamera", "ARCamera", null);
             
             // Attach dataset
             DataSetLoadBehaviour dslb = CameraObject.GetComponent<DataSetLoadBehaviour>();

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TORRALIN.Data;
+using Color = UnityEngine.Color;
+using Mesh = UnityEngine.Mesh;
 using TORRALIN.Model;
 
 namespace TORRALIN.Unity

@@ -355,7 +355,7 @@ namespace TORRALIN.Unity
                             camera.camera.farClipPlane = 100.0f;
 
                             presence.Position.Update(0.0f, 0.33f, 0.0f);
-                            presence.Rotation.Update(90, 0, 0);
+                            presence.Rotation.Update(90.0f, 0.0f, 0.0f);
 
                             this.Children.Add(element);
                         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TORRALIN.Model;
-using TORRALIN.Data.Behavior;
+using Action = TORRALIN.Data.Behavior.Action;
 
 namespace TORRALIN.Unity
 {

@@ -112,14 +112,14 @@ namespace TORRALIN.Unity
 			string[] delim = new string[] { ",", " " };
 			
 			// Build label and values arrays
-			this.ModelValues    = this.Manager.GetResource(ParentWidgetNode, "AvatarModelValues").Value.Split(delim, StringSplitOptions.RemoveEmptyEntries);
-			this.HeightValues = this.Manager.GetResource(ParentWidgetNode, "AvatarHeightValues").Value.Split(delim, StringSplitOptions.RemoveEmptyEntries);
-			this.FigureValues = this.Manager.GetResource(ParentWidgetNode, "AvatarFigureValues").Value.Split(delim, StringSplitOptions.RemoveEmptyEntries);
+			this.ModelValues    = Manager.GetResource(ParentWidgetNode, "AvatarModelValues").Value.Split(delim, StringSplitOptions.RemoveEmptyEntries);
+			this.HeightValues = Manager.GetResource(ParentWidgetNode, "AvatarHeightValues").Value.Split(delim, StringSplitOptions.RemoveEmptyEntries);
+			this.FigureValues = Manager.GetResource(ParentWidgetNode, "AvatarFigureValues").Value.Split(delim, StringSplitOptions.RemoveEmptyEntries);
 			
 			// Shortcuts
-			this.ModelValue = this.Manager.GetResource(ParentWidgetNode, "AvatarModelValue");
-			this.HeightValue = this.Manager.GetResource(ParentWidgetNode, "AvatarHeightValue");
-			this.FigureValue = this.Manager.GetResource(ParentWidgetNode, "AvatarFigureValue");
+			this.ModelValue = Manager.GetResource(ParentWidgetNode, "AvatarModelValue");
+			this.HeightValue = Manager.GetResource(ParentWidgetNode, "AvatarHeightValue");
+			this.FigureValue = Manager.GetResource(ParentWidgetNode, "AvatarFigureValue");
 			
 			// Check if previously defined, and determine corresponding index
 			for(int i = 0; i < ModelValues.Length; ++i)
@@ -137,10 +137,10 @@ namespace TORRALIN.Unity
 					this.FigureIndex = i;
 			
 			// Set text texts
-			this.Texts["ModelLabel"].text = (string)this.Manager.GetResource(ParentWidgetNode, "AvatarModelLabel");
-			this.Texts["HeightLabel"].text = (string)this.Manager.GetResource(ParentWidgetNode, "AvatarHeightLabel");
-			this.Texts["FigureLabel"].text = (string)this.Manager.GetResource(ParentWidgetNode, "AvatarFigureLabel");
-			this.Texts["Instructions"].text = this.Manager.GetResource(ParentWidgetNode, "Instructions").Value.Replace("//", "\n");
+			this.Texts["ModelLabel"].text = (string)Manager.GetResource(ParentWidgetNode, "AvatarModelLabel");
+			this.Texts["HeightLabel"].text = (string)Manager.GetResource(ParentWidgetNode, "AvatarHeightLabel");
+			this.Texts["FigureLabel"].text = (string)Manager.GetResource(ParentWidgetNode, "AvatarFigureLabel");
+			this.Texts["Instructions"].text = Manager.GetResource(ParentWidgetNode, "Instructions").Value.Replace("//", "\n");
 			
 			// Set initial values
 			this.Texts["ModelValue"].text = this.ModelValues[this.ModelIndex];
@@ -291,7 +291,7 @@ namespace TORRALIN.Unity
 				this.Texts["ModelValue"].text = this.ModelValues[this.ModelIndex];
 				
 				// Update value
-				this.Manager.GetResource(this.ParentWidgetNode, "AvatarModelValue").Update(
+				Manager.GetResource(this.ParentWidgetNode, "AvatarModelValue").Update(
 					this.ModelValues[this.ModelIndex]);
 				
 				// A manual pick stops later gender updates from overriding the model.
@@ -310,7 +310,7 @@ namespace TORRALIN.Unity
 				this.Texts["ModelValue"].text = this.ModelValues[this.ModelIndex];
 				
 				// Update value
-				this.Manager.GetResource(this.ParentWidgetNode, "AvatarModelValue").Update(
+				Manager.GetResource(this.ParentWidgetNode, "AvatarModelValue").Update(
 					this.ModelValues[this.ModelIndex]);
 					
 				this.ModelAlreadySelected = true;
@@ -328,7 +328,7 @@ namespace TORRALIN.Unity
 				this.Texts["HeightValue"].text = this.HeightValues[this.HeightIndex];
 				
 				// Update value
-				this.Manager.GetResource(this.ParentWidgetNode, "AvatarHeightValue").Update(
+				Manager.GetResource(this.ParentWidgetNode, "AvatarHeightValue").Update(
 					this.HeightValues[this.HeightIndex]);
 				
 				break;
@@ -344,7 +344,7 @@ namespace TORRALIN.Unity
 				this.Texts["HeightValue"].text = this.HeightValues[this.HeightIndex];
 				
 				// Update value
-				this.Manager.GetResource(this.ParentWidgetNode, "AvatarHeightValue").Update(
+				Manager.GetResource(this.ParentWidgetNode, "AvatarHeightValue").Update(
 					this.HeightValues[this.HeightIndex]);
 				
 				break;
@@ -360,7 +360,7 @@ namespace TORRALIN.Unity
 				this.Texts["FigureValue"].text = this.FigureValues[this.FigureIndex];
 				
 				// Update value
-				this.Manager.GetResource(this.ParentWidgetNode, "AvatarFigureValue").Update(
+				Manager.GetResource(this.ParentWidgetNode, "AvatarFigureValue").Update(
 					this.FigureValues[this.FigureIndex]);
 				
 				break;
@@ -376,7 +376,7 @@ namespace TORRALIN.Unity
 				this.Texts["FigureValue"].text = this.FigureValues[this.FigureIndex];
 				
 				// Update value
-				this.Manager.GetResource(this.ParentWidgetNode, "AvatarFigureValue").Update(
+				Manager.GetResource(this.ParentWidgetNode, "AvatarFigureValue").Update(
 					this.FigureValues[this.FigureIndex]);
 				
 				break;
@@ -419,7 +419,7 @@ namespace TORRALIN.Unity
 				this.ParentWidget.Selected = false;
 				
 				// Save the value
-				this.TextNode.Update(this.Manager.GetResource(ParentWidgetNode, "Obtained").Value);
+				this.TextNode.Update(Manager.GetResource(ParentWidgetNode, "Obtained").Value);
 				
 				// No need to update the avatar since its rotation is independent from user parameters
 				return;

@@ -50,11 +50,11 @@ namespace TORRALIN.Unity
 			this.Colors[7] = new TORRALIN.Data.Color("Grey", null, 0.8f, 0.8f, 0.8f);
 			
 			// Set initial text
-			this.Texts["Instructions"].text = (string)this.Manager.GetResource(ParentWidgetNode, "Instructions");
+			this.Texts["Instructions"].text = (string)Manager.GetResource(ParentWidgetNode, "Instructions");
 			
 			// ColorNames is matched to Colors by position, so the "Values" resource must list them
 			// in the same order.
-			this.ColorNames = this.Manager.GetResource(ParentWidgetNode, "Values").Value.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+			this.ColorNames = Manager.GetResource(ParentWidgetNode, "Values").Value.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 			
 			// Register update events
 			this.ParentWidget.SelectedStateChanged += new WidgetBehaviour.EventHandler(UpdateColors);

@@ -151,7 +151,7 @@ namespace TORRALIN.Unity
 			DateTime ytod = new DateTime(1,1,1);
 			TimeSpan age = DateTime.Now - this.Date;
 			
-			TORRALIN.Data.Text t = this.Manager.GetResource(null, "UserAge");
+			TORRALIN.Data.Text t = Manager.GetResource(null, "UserAge");
 			t.Update(((ytod + age).Year -1).ToString());
 		}
 	}

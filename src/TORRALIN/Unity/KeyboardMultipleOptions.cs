@@ -65,9 +65,9 @@ namespace TORRALIN.Unity
 				// Shortcut
 				Option option = this.Options[i] = new Option();
 				
-				option.Label = this.Manager.GetResource(ParentWidgetNode, "Option" + i + "Label").Value;
-				option.Values = this.Manager.GetResource(ParentWidgetNode, "Option" + i + "Options").Value.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-				option.Value = this.Manager.GetResource(ParentWidgetNode, "Option" + i + "Value");
+				option.Label = Manager.GetResource(ParentWidgetNode, "Option" + i + "Label").Value;
+				option.Values = Manager.GetResource(ParentWidgetNode, "Option" + i + "Options").Value.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+				option.Value = Manager.GetResource(ParentWidgetNode, "Option" + i + "Value");
 				// The index always starts at 0, so the stored value is not read back when the
 				// widget is built.
 				option.ValueIndex = 0;
@@ -220,7 +220,7 @@ namespace TORRALIN.Unity
 					if(text.Length > 20)
 					{
 						// Complex value text
-						text = this.Manager.GetResource(ParentWidgetNode, "ComplexValue").Value;
+						text = Manager.GetResource(ParentWidgetNode, "ComplexValue").Value;
 						break;
 					}
 				}
@@ -228,7 +228,7 @@ namespace TORRALIN.Unity
 			
 			// Default value text
 			if(text == "")
-				text = this.Manager.GetResource(ParentWidgetNode, "DefaultValue").Value;
+				text = Manager.GetResource(ParentWidgetNode, "DefaultValue").Value;
 			
 			// Update widget
 			this.TextNode.Update(text);

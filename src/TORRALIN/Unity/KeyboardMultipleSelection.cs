@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using TORRALIN.Data;
+using Color = UnityEngine.Color;
 
 namespace TORRALIN.Unity
 {

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using TORRALIN.Data;
+using Material = UnityEngine.Material;
 using TORRALIN.Model;
 
 namespace TORRALIN.Unity {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TORRALIN.Data;
-using Qualcomm.Vuforia;
 
 namespace TORRALIN.Unity
 {

@@ -1,4 +1,5 @@
 using TORRALIN.Data;
+using Mesh = UnityEngine.Mesh;
 using System.Collections.Generic;
 using UnityEngine;
 using TORRALIN.Model;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using TORRALIN.Model;
 using TORRALIN.Data;
-using TORRALIN.Data.Behavior;
+using Color = UnityEngine.Color;
 
 namespace TORRALIN.Unity
 {
@@ -68,7 +68,7 @@ namespace TORRALIN.Unity
 				return;
 			}
 
-			if (InputManager.CurrentAction != ClickAction.NONE &&
+			if (InputManager.CurrentAction != InputManager.Action.None &&
 			    InputManager.Hit.collider != null &&
 			    InputManager.Hit.collider.gameObject != null &&
 			    IsDefinitionPossible)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using TORRALIN.Model;
 using TORRALIN.Data;
+using Color = UnityEngine.Color;
 
 namespace TORRALIN.Unity
 {

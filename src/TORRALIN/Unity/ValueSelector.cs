@@ -1,5 +1,6 @@
 using UnityEngine;
 using TORRALIN.Data;
+using Material = UnityEngine.Material;
 using TORRALIN.Model;
 
 namespace TORRALIN.Unity

@@ -158,7 +158,7 @@ namespace TORRALIN.Unity
             foreach (Transform childTransform in Connector.transform)
             {
                 // Skip the selection widget when enabling
-                if (value && SelectionWidget != null && childTransform.gameObject == SelectionWidget.Representation.Existence)
+                if (value && SelectionWidget != null && childTransform.gameObject == ((Element)SelectionWidget.Representation).Existence)
                     continue;
 
                 WidgetBehaviour widget = childTransform.GetComponent<WidgetBehaviour>();
@@ -202,7 +202,7 @@ namespace TORRALIN.Unity
             // If selection widget is present, toggle the enabled state
             if (SelectionWidget != null)
             {
-                GameObject go = SelectionWidget.Representation.Existence;
+                GameObject go = ((Element)SelectionWidget.Representation).Existence;
                 WidgetBehaviour wb = go.GetComponent<WidgetBehaviour>();
                 if (wb != null)
                 {
