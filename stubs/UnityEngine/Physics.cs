@@ -58,8 +58,9 @@ namespace UnityEngine
                 far = Mathf.Min(far, t2);
                 if (near > far) return null;
             }
-            if (far < 0) return null;
-            return Mathf.Max(near, 0);
+            // As in the engine, a ray that starts inside the collider does not hit it.
+            if (near < 0) return null;
+            return near;
         }
     }
 
@@ -76,7 +77,6 @@ namespace UnityEngine
             float discriminant = b * b - a * c;
             if (discriminant < 0) return null;
             float t = (-b - Mathf.Sqrt(discriminant)) / a;
-            if (t < 0) t = (-b + Mathf.Sqrt(discriminant)) / a;
             if (t < 0) return null;
             normal = (origin + direction * t - center).normalized;
             return t;
