@@ -95,7 +95,7 @@ namespace TORRALIN.Data
                             // Splitting on every operator character leaves only the key and the
                             // value, so "a!=b" gives ["a", "b"].
                             string[] split = component.Split(new string[] { "=", "{", "}", "!" }, options);
-                            if (split.Length == 2) new Exception("Invalid condition: " + component);
+                            if (split.Length != 2) throw new Exception("Invalid condition: " + component);
 
                             key = split[0];
                             val = split[1];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using TORRALIN.Data;
 using TORRALIN.Model;
@@ -414,7 +415,7 @@ namespace TORRALIN.Unity
                     {
                         foreach (Context.Condition item in ancestor.Context.Conditions)
                         {
-                            if (!context.Contains(item.Key))
+                            if (!context.Conditions.Any(present => present.Key.Value == item.Key.Value))
                             {
                                 // Condition To Copy Into
                                 var condition = new Context.Condition("condition" + context.Conditions.ChildCount, context.Conditions);
