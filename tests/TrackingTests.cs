@@ -1,0 +1,62 @@
+using TORRALIN.Model;
+using TORRALIN.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace TORRALIN.Tests
+{
+    /// <summary>Jobs 12 and 13: the Workbench marker, the AR camera's pose, the trackable handlers.</summary>
+    [Collection("Scene")]
+    public class TrackingTests
+    {
+        [Fact]
+        public void MarkerStatusAndCameraPoseReachTheModel()
+        {
+            SceneFixture.Frames(1);
+            AugmentedReality.Marker marker = AugmentedReality.Markers["Workbench"];
+            var trackable = marker.EntityObject.GetComponent<ImageTargetBehaviour>();
+            Assert.Equal("Marker: Workbench", marker.EntityObject.name);
+
+            // The first change only binds the resource; later ones write it.
+            trackable.ChangeStatus(TrackableBehaviour.Status.TRACKED);
+            Assert.Equal("False", SceneFixture.Resource("MarkerDetected").Value);
+            trackable.ChangeStatus(TrackableBehaviour.Status.NOT_FOUND);
+            Assert.Equal("False", SceneFixture.Resource("MarkerDetected").Value);
+            trackable.ChangeStatus(TrackableBehaviour.Status.TRACKED);
+            Assert.Equal("True", SceneFixture.Resource("MarkerDetected").Value);
+            Assert.True(marker.Detected);
+
+            AugmentedReality.CameraObject.transform.position = new Vector3(0.1f, 0.4f, -0.2f);
+            AugmentedReality.CameraObject.transform.eulerAngles = new Vector3(30, 45, 0);
+            AugmentedReality.CameraObject.camera.fieldOfView = 50;
+            SceneFixture.Frames(2);
+
+            User user = Root.Instance.Users[0];
+            Assert.Equal(0.4f, user.Position.Y.Value, 4);
+            Assert.Equal(45f, user.Orientation.Y.Value, 3);
+            Assert.Equal(50f, user.FieldOfView.Value, 3);
+            Transform physicalPresence = GameObject.Find("physical").transform.FindChild("User Presence: participant");
+            Assert.Equal(-0.2f, physicalPresence.position.z, 4);
+            Assert.Equal(50f, physicalPresence.camera.fieldOfView, 3);
+        }
+
+        [Fact]
+        public void DefaultHandlerSwitchesWhatLiesUnderItsTarget()
+        {
+            var target = new GameObject("Decoration target");
+            BehaviourComponentFactory.Instance.AddImageTargetBehaviour(target);
+            target.AddComponent<DefaultTrackableEventHandler>();
+            GameObject content = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            content.transform.parent = target.transform;
+            SceneFixture.Frames(1);
+
+            var trackable = target.GetComponent<TrackableBehaviour>();
+            trackable.ChangeStatus(TrackableBehaviour.Status.NOT_FOUND);
+            Assert.False(content.renderer.enabled);
+            Assert.False(content.collider.enabled);
+            trackable.ChangeStatus(TrackableBehaviour.Status.EXTENDED_TRACKED);
+            Assert.True(content.renderer.enabled);
+            Assert.True(content.collider.enabled);
+        }
+    }
+}
