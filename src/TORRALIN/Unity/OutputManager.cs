@@ -10,7 +10,7 @@ namespace TORRALIN.Unity
 	{
 		private static string SoundsResourcePath = "Themes/Futuristic/Sounds/";
 		private static GameObject Speaker;
-		private static Dictionary<string, AudioClip> Sounds;
+		private static Dictionary<string, AudioClip> Sounds = new Dictionary<string, AudioClip>();
 
 		public static void AddSound(string soundName, AudioClip soundData)
 		{
