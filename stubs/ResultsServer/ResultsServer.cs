@@ -15,7 +15,7 @@ namespace TORRALIN.ResultsServer
     {
         private static int received;
 
-        /// <summary>Starts answering on the port; stop the returned listener to end.</summary>
+        /// <summary>Starts answering on the port (0: any free one); stop the returned listener to end.</summary>
         public static TcpListener Start(int port, string folder)
         {
             Directory.CreateDirectory(folder);

@@ -49,7 +49,8 @@ namespace UnityEngine
         internal static readonly StringBuilder drawn = new StringBuilder();
         internal static string lastFrame = "";
         internal static string click;
-        private static int depth;
+        private static int depth, horizontal;
+        private static readonly StringBuilder row = new StringBuilder();
 
         public delegate void WindowFunction(int id);
 
@@ -59,7 +60,8 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             drawn.Clear();
-            depth = 0;
+            row.Clear();
+            depth = horizontal = 0;
         }
 
         internal static void EndFrame()
@@ -68,12 +70,31 @@ namespace UnityEngine
             click = null;
         }
 
+        /// <summary>One line a control, or one line the controls between two group boundaries of a horizontal group.</summary>
         internal static void Draw(string text)
         {
-            drawn.Append(' ', depth * 2).AppendLine(text);
+            row.Append(row.Length > 0 ? " " : "").Append(text);
+            if (horizontal == 0) Break();
         }
 
-        internal static void Indent(int change) { depth = Math.Max(0, depth + change); }
+        private static void Break()
+        {
+            if (row.Length > 0) drawn.Append(' ', depth * 2).AppendLine(row.ToString());
+            row.Clear();
+        }
+
+        internal static void Horizontal(int change)
+        {
+            Break();
+            horizontal = Math.Max(0, horizontal + change);
+        }
+
+        internal static void Indent(int change)
+        {
+            Break();
+            depth = Math.Max(0, depth + change);
+        }
+
 
         public static void DragWindow(Rect position) { }
     }
@@ -108,8 +129,8 @@ namespace UnityEngine
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition) { return scrollPosition; }
         public static void EndScrollView() { }
-        public static void BeginHorizontal() { }
-        public static void EndHorizontal() { }
+        public static void BeginHorizontal() { GUI.Horizontal(1); }
+        public static void EndHorizontal() { GUI.Horizontal(-1); }
         public static void BeginVertical(params GUILayoutOption[] options) { GUI.Indent(1); }
         public static void EndVertical() { GUI.Indent(-1); }
         public static void FlexibleSpace() { }

@@ -137,6 +137,7 @@ namespace UnityEngine
         {
             get
             {
+                if (sharedMaterial == null) return null;
                 if (instance == null || instance != sharedMaterial)
                     sharedMaterial = instance = new Material(sharedMaterial) { name = sharedMaterial.name.Replace(" (Instance)", "") + " (Instance)" };
                 return instance;
@@ -144,7 +145,7 @@ namespace UnityEngine
             set { sharedMaterial = instance = value; }
         }
 
-        public Material[] materials { get { return new[] { material }; } set { material = value[0]; } }
+        public Material[] materials { get { return sharedMaterial == null ? new Material[0] : new[] { material }; } set { material = value[0]; } }
 
         public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value[0]; } }
 
@@ -185,6 +186,7 @@ namespace UnityEngine
         }
     }
 
+    [RequireComponent(typeof(MeshRenderer))]
     public sealed class TextMesh : Component
     {
         public string text = "";

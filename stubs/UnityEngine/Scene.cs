@@ -262,7 +262,14 @@ namespace UnityEngine
                 {
                     object value = field.GetValue(source);
                     if (value is Object reference && map.TryGetValue(reference, out Object mapped)) value = mapped;
-                    else if (value is IList list && !(value is Array)) value = Activator.CreateInstance(value.GetType(), list);
+                    else if (value is Array array)
+                    {
+                        var copy = (Array)array.Clone();
+                        for (int i = 0; i < copy.Length; i++)
+                            if (copy.GetValue(i) is Object item && map.TryGetValue(item, out Object mappedItem)) copy.SetValue(mappedItem, i);
+                        value = copy;
+                    }
+                    else if (value is IList list) value = Activator.CreateInstance(value.GetType(), list);
                     field.SetValue(target, value);
                 }
             if (source is Behaviour behaviour) ((Behaviour)target).enabled = behaviour.enabled;

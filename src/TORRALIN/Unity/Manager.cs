@@ -195,7 +195,7 @@ namespace TORRALIN.Unity {
         }
 
         public static bool OnUnityEditor () {
-            return true;
+            return Application.isEditor;
         }
     }
 }
