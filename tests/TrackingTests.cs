@@ -58,5 +58,41 @@ namespace TORRALIN.Tests
             Assert.True(content.renderer.enabled);
             Assert.True(content.collider.enabled);
         }
+    
+        [Fact]
+        public void SdkBehavioursOfTheProjectDoTheirPart()
+        {
+            // The wireframe handler, unlike the default one, hides content while only extended-tracked.
+            var target = new GameObject("Wireframe target");
+            BehaviourComponentFactory.Instance.AddImageTargetBehaviour(target);
+            target.AddComponent<WireframeTrackableEventHandler>();
+            GameObject content = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            content.transform.parent = target.transform;
+            var wireframe = content.AddComponent<WireframeBehaviour>();
+            SceneFixture.Frames(1);
+            var trackable = target.GetComponent<TrackableBehaviour>();
+            trackable.ChangeStatus(TrackableBehaviour.Status.TRACKED);
+            Assert.True(content.renderer.enabled && wireframe.enabled);
+            trackable.ChangeStatus(TrackableBehaviour.Status.EXTENDED_TRACKED);
+            Assert.False(content.renderer.enabled || content.collider.enabled || wireframe.enabled);
+
+            // Turn-off behaviours strip what is drawn; mask-out puts on its mask material.
+            GameObject turnedOff = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            turnedOff.AddComponent<TurnOffBehaviour>();
+            GameObject word = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            new GameObject("Text").transform.parent = word.transform;
+            word.AddComponent<TurnOffWordBehaviour>();
+            GameObject masked = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            var mask = new Material("Mask");
+            masked.SetActive(false);
+            masked.AddComponent<MaskOutBehaviour>().maskMaterial = mask;
+            masked.SetActive(true);
+            SceneFixture.Frames(1);
+            Assert.Null(turnedOff.renderer);
+            Assert.Null(turnedOff.GetComponent<MeshFilter>());
+            Assert.Null(word.renderer);
+            Assert.Null(word.transform.FindChild("Text"));
+            Assert.Same(mask, masked.renderer.sharedMaterial);
+        }
     }
 }
