@@ -40,17 +40,22 @@ namespace TORRALIN.Tests
             Assert.Equal(50f, physicalPresence.camera.fieldOfView, 3);
         }
 
+        /// <summary>A trackable made through the SDK's factory, with the handler and a cube under it.</summary>
+        private static TrackableBehaviour Target<Handler>(string name, out GameObject content) where Handler : Component
+        {
+            var target = new GameObject(name);
+            TrackableBehaviour trackable = BehaviourComponentFactory.Instance.AddImageTargetBehaviour(target);
+            target.AddComponent<Handler>();
+            content = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            content.transform.parent = target.transform;
+            return trackable;
+        }
+
         [Fact]
         public void DefaultHandlerSwitchesWhatLiesUnderItsTarget()
         {
-            var target = new GameObject("Decoration target");
-            BehaviourComponentFactory.Instance.AddImageTargetBehaviour(target);
-            target.AddComponent<DefaultTrackableEventHandler>();
-            GameObject content = GameObject.CreatePrimitive(PrimitiveType.Cube);
-            content.transform.parent = target.transform;
+            TrackableBehaviour trackable = Target<DefaultTrackableEventHandler>("Decoration target", out GameObject content);
             SceneFixture.Frames(1);
-
-            var trackable = target.GetComponent<TrackableBehaviour>();
             trackable.ChangeStatus(TrackableBehaviour.Status.NOT_FOUND);
             Assert.False(content.renderer.enabled);
             Assert.False(content.collider.enabled);
@@ -58,19 +63,14 @@ namespace TORRALIN.Tests
             Assert.True(content.renderer.enabled);
             Assert.True(content.collider.enabled);
         }
-    
+
         [Fact]
         public void SdkBehavioursOfTheProjectDoTheirPart()
         {
             // The wireframe handler, unlike the default one, hides content while only extended-tracked.
-            var target = new GameObject("Wireframe target");
-            BehaviourComponentFactory.Instance.AddImageTargetBehaviour(target);
-            target.AddComponent<WireframeTrackableEventHandler>();
-            GameObject content = GameObject.CreatePrimitive(PrimitiveType.Cube);
-            content.transform.parent = target.transform;
+            TrackableBehaviour trackable = Target<WireframeTrackableEventHandler>("Wireframe target", out GameObject content);
             var wireframe = content.AddComponent<WireframeBehaviour>();
             SceneFixture.Frames(1);
-            var trackable = target.GetComponent<TrackableBehaviour>();
             trackable.ChangeStatus(TrackableBehaviour.Status.TRACKED);
             Assert.True(content.renderer.enabled && wireframe.enabled);
             trackable.ChangeStatus(TrackableBehaviour.Status.EXTENDED_TRACKED);
