@@ -1,6 +1,7 @@
 // Stand-in only, not an engine type (see README.md): what the engine's host does for the
 // project's code here — stepping frames with their input, registering prefabs, naming folders
-// and device files, reading what the GUI drew and whether the application asked to quit.
+// and device files, reading what the GUI and the debug lines drew and whether the application
+// asked to quit.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,6 +25,9 @@ namespace UnityEngine
 
         /// <summary>The text the last frame's OnGUI drew.</summary>
         public static string ScreenText { get { return GUI.lastFrame; } }
+
+        /// <summary>The lines Debug.DrawLine drew that are still shown, oldest first.</summary>
+        public static IList<(Vector3 start, Vector3 end, Color color, float until)> DebugLines { get { return Debug.lines; } }
 
         /// <summary>A root object outside the scene: its scripts do not run until it is instantiated.</summary>
         public static GameObject CreateAsset(string name) { return new GameObject(name) { isAsset = true }; }
@@ -51,6 +55,7 @@ namespace UnityEngine
         {
             if (!firstFrame) Time.time += Time.deltaTime;
             firstFrame = false;
+            Debug.lines.RemoveAll(line => line.until < Time.time);
             Scene.Frame();
             Input.wasHeld = Input.held;
             Input.keyDown = KeyCode.None;

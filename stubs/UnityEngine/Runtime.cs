@@ -1,5 +1,6 @@
 // Stand-in for the game engine's Debug, Application, Time, Input, Screen, Random and attributes
-// (see README.md): logs go to standard output and the log callback; the host sets the rest.
+// (see README.md): logs go to standard output and the log callback, debug lines are kept for the
+// host; the host sets the rest.
 using System;
 
 namespace UnityEngine
@@ -24,8 +25,10 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, message, ""); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? ""); }
 
-        /// <summary>Draws nothing: there are no pixels.</summary>
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
+        internal static readonly System.Collections.Generic.List<(Vector3 start, Vector3 end, Color color, float until)> lines = new System.Collections.Generic.List<(Vector3, Vector3, Color, float)>();
+
+        /// <summary>Draws no pixels: the line is kept for the host while the engine would show it, duration seconds.</summary>
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { lines.Add((start, end, color, Time.time + duration)); }
     }
 
     public static class Application

@@ -222,6 +222,9 @@ namespace TORRALIN.Unity
 				
 				// Update text
 				this.Texts["ModelValue"].text = this.ModelValues[this.ModelIndex];
+				
+				// Update value
+				this.ModelValue.Update(this.ModelValues[this.ModelIndex]);
 			}
 			
 			// Update avatar using new values
