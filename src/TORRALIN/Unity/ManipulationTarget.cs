@@ -110,7 +110,7 @@ namespace TORRALIN.Unity {
                     TargetWidgetObject.transform.localScale = WidgetObject.transform.localScale;
                     TargetWidgetNode.Size.Update(0.1f, 0.1f, 0.1f);
                     ((Node)TargetWidgetNode.Size).Update(true);
-                    TargetWidgetNode.Position.Update(Element.ToVector(WidgetObject.transform.position));
+                    TargetWidgetNode.Position.Update(Element.ToVector(WidgetObject.transform.localPosition));
                     TargetWidgetNode.Rotation.Update(Element.ToVector(WidgetObject.transform.eulerAngles));
                     ((Node)TargetWidgetNode.Position).Update(true);
                     renderer.material = Resources.Load<Material>("Themes/Futuristic/Materials/ManipulationAchieved");

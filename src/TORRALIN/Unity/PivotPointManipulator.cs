@@ -212,7 +212,8 @@ namespace TORRALIN.Unity {
     }
 
     private void CreateTranslationHelper(ManipulatorComponent component) {
-      Vector3 selfPosition = WidgetObject.transform.position;
+      // The position in the parent widget, the frame of the grid and of WidgetNode.Position.
+      Vector3 selfPosition = WidgetObject.transform.localPosition;
 
       Vector3 vector = InputManager.Hit.point;
 

@@ -95,7 +95,7 @@ namespace TORRALIN.Unity
 					// The effect radius is a fifth of the sphere's scale: at 1.5 that gives 0.3,
 					// and targets closer than 0.15 are hit.
 					float size = CurrentSelectorSize / 5.0f;
-					Explosion.Create(ParentWidgetObject.transform, transform.position, size, 1.0f, Color.white);
+					Explosion.Create(ParentWidgetObject.transform, transform.localPosition, size, 1.0f, Color.white);
 					OutputManager.PlaySound("SelectionArea", transform.position, 1.0f);
 
 					foreach (Transform generatorObjectTransform in GeneratorObject)

@@ -50,9 +50,9 @@ namespace TORRALIN.Unity
 				case "SelectionArea": MetricsManager.AddTime(MetricsManager.TaskId.UC3C, time); break;
 			}
 
-			// The launch fires only while the ship is exactly at the origin; once it moves it
-			// cannot fire again.
-			if (Ship.transform.position == Vector3.zero && Manager.GetResource(null, "UseCase3Countdown").Value == "0")
+			// The launch fires only while the ship is exactly at its start, the origin of its
+			// parent; once it moves it cannot fire again.
+			if (Ship.transform.localPosition == Vector3.zero && Manager.GetResource(null, "UseCase3Countdown").Value == "0")
 			{
 				Shield.collider.enabled = false;
 				ShipAcceleration = 0.001f;
@@ -68,7 +68,7 @@ namespace TORRALIN.Unity
 				if (ShipAcceleration < ShipMaxAcceleration) ShipAcceleration += ShipAccelerationIncrement;
 
 				// The shield flattens as the ship rises and is gone at a height of 0.1.
-				float shieldHeight = 1 - Ship.transform.position.y * 10;
+				float shieldHeight = 1 - Ship.transform.localPosition.y * 10;
 				if (shieldHeight < 0) shieldHeight = 0;
 				Shield.transform.localScale = new Vector3(1, shieldHeight, 1);
 			}

@@ -60,7 +60,7 @@ namespace TORRALIN.Unity
 		{
 			if ((string)Root.Instance.Platforms[0].Resources[0].Texts["Section"] != "UseCase3Execution") return;
 			if ((string)CurrentSelectionOperation != "SelectionSimple") return;
-			Explosion.Create(Widget.Parent.transform, hit.point, 0.01f, 1.0f, Color.white);
+			Explosion.Create(Widget.Parent.transform, Widget.Parent.transform.InverseTransformPoint(hit.point), 0.01f, 1.0f, Color.white);
 			OutputManager.PlaySound("SelectionSimple", hit.point, 1.0f);
 
 			React("selected");
@@ -70,7 +70,7 @@ namespace TORRALIN.Unity
 		{
 			if ((string)Root.Instance.Platforms[0].Resources[0].Texts["Section"] != "UseCase3Execution") return;
 			if ((string)CurrentSelectionOperation != "SelectionMultiple") return;
-			Explosion.Create(Widget.Parent.transform, hit.point, 0.01f, 1.0f, Color.white);
+			Explosion.Create(Widget.Parent.transform, Widget.Parent.transform.InverseTransformPoint(hit.point), 0.01f, 1.0f, Color.white);
 			OutputManager.PlaySound("SelectionMultiple", hit.point, 1.0f);
 
 			React("selected");

@@ -67,7 +67,7 @@ namespace TORRALIN.Unity
 		private void OnClicked(RaycastHit hit)
 		{
 			if ((string)CurrentSelectionOperation != "SelectionSimple") return;
-			Explosion.Create(Widget.Parent.transform, hit.point, 0.01f, 1.0f, Color.white);
+			Explosion.Create(Widget.Parent.transform, Widget.Parent.transform.InverseTransformPoint(hit.point), 0.01f, 1.0f, Color.white);
 			OutputManager.PlaySound("SelectionSimple", hit.point, 1.0f);
 
 			React("selected");
@@ -76,7 +76,7 @@ namespace TORRALIN.Unity
 		private void OnCrossed(RaycastHit hit)
 		{
 			if ((string)CurrentSelectionOperation != "SelectionMultiple") return;
-			Explosion.Create(Widget.Parent.transform, hit.point, 0.01f, 1.0f, Color.white);
+			Explosion.Create(Widget.Parent.transform, Widget.Parent.transform.InverseTransformPoint(hit.point), 0.01f, 1.0f, Color.white);
 			OutputManager.PlaySound("SelectionMultiple", hit.point, 1.0f);
 
 			React("selected");
