@@ -9,28 +9,16 @@ namespace TORRALIN.Tests
     [Collection("Scene")]
     public class CaptureTests
     {
-        /// <summary>A field widget: "Label" and "Value" first, then a holder with the keyboard under it.</summary>
-        private static GameObject Field<T>(string type, out GameObject keyboard, params string[] texts) where T : Keyboard
-        {
-            GameObject root = Prefabs.Widget(type);
-            Prefabs.Text(root, "Label");
-            Prefabs.Text(root, "Value");
-            keyboard = Prefabs.Child(Prefabs.Child(root, "Holder"), type + "Keys");
-            foreach (string text in texts) Prefabs.Text(keyboard, text);
-            keyboard.AddComponent<T>();
-            return root;
-        }
-
         private static void Keys(GameObject keyboard, params string[] names)
         {
             for (int i = 0; i < names.Length; i++)
-                Prefabs.Box(keyboard, names[i], -0.4f + 0.08f * i, 0, -0.4f, "HideKey", "ShowKey").AddComponent<Key>().Values = new[] { names[i] };
+                Prefabs.Key(keyboard, names[i], -0.4f + 0.08f * i, -0.4f, names[i]);
         }
 
         [Prefab("KeyboardPhoto")]
         public static GameObject Photo()
         {
-            GameObject root = Field<KeyboardPhoto>("KeyboardPhoto", out GameObject keyboard, "Instructions");
+            GameObject root = Prefabs.Field<KeyboardPhoto>("KeyboardPhoto", out GameObject keyboard, "Instructions");
             Keys(keyboard, "Key_OK", "PhotoButton");
             return root;
         }
@@ -38,7 +26,7 @@ namespace TORRALIN.Tests
         [Prefab("KeyboardSound")]
         public static GameObject Sound()
         {
-            GameObject root = Field<KeyboardSound>("KeyboardSound", out GameObject keyboard, "Instructions");
+            GameObject root = Prefabs.Field<KeyboardSound>("KeyboardSound", out GameObject keyboard, "Instructions");
             Keys(keyboard, "Key_Record", "Key_Play", "Key_OK");
             return root;
         }
@@ -46,7 +34,7 @@ namespace TORRALIN.Tests
         [Prefab("KeyboardAvatar")]
         public static GameObject Avatar()
         {
-            GameObject root = Field<KeyboardAvatar>("KeyboardAvatar", out GameObject keyboard,
+            GameObject root = Prefabs.Field<KeyboardAvatar>("KeyboardAvatar", out GameObject keyboard,
                 "ModelLabel", "HeightLabel", "FigureLabel", "Instructions", "ModelValue", "HeightValue", "FigureValue");
             GameObject avatar = Prefabs.Child(Prefabs.Child(keyboard, "Turntable"), "Model");
             avatar.AddComponent<Animator>();

@@ -13,25 +13,13 @@ namespace TORRALIN.Tests
     {
         private static readonly string[] Back = { "<--", "<--", "<--", "<--", "<--" }, Ok = { "OK", "OK", "OK", "OK", "OK" };
 
+        /// <summary>Keys lie in a grid inside the widget's box, so they cover nothing the widget does not.</summary>
         private static GameObject Field<T>(string type, string[] texts, params (string Name, string[] Values)[] keys) where T : Keyboard
         {
-            GameObject root = Prefabs.Widget(type);
-            Prefabs.Text(root, "Label");
-            Prefabs.Text(root, "Value");
-            GameObject keyboard = Prefabs.Child(Prefabs.Child(root, "Holder"), "Keyboard");
-            foreach (string text in texts) Prefabs.Text(keyboard, text);
-            for (int i = 0; i < keys.Length; i++) AddKey(keyboard, keys[i].Name, i, keys[i].Values);
-            keyboard.AddComponent<T>();
+            GameObject root = Prefabs.Field<T>(type, out GameObject keyboard, texts);
+            for (int i = 0; i < keys.Length; i++)
+                Prefabs.Key(keyboard, keys[i].Name, -0.225f + 0.15f * (i % 4), -0.15f + 0.15f * (i / 4), keys[i].Values);
             return root;
-        }
-
-        /// <summary>Keys lie in a grid inside the widget's box, so they cover nothing the widget does not.</summary>
-        private static void AddKey(GameObject parent, string name, int slot, string[] values)
-        {
-            GameObject box = Prefabs.Box(parent, name, -0.225f + 0.15f * (slot % 4), 0, -0.15f + 0.15f * (slot / 4), "HideKey", "ShowKey");
-            Key key = box.AddComponent<Key>();
-            key.Values = values;
-            key.SymbolMaterial = new Material("KeySymbol");
         }
 
         private static (string, string[]) K(string name, params string[] values) { return (name, values); }
@@ -113,7 +101,7 @@ namespace TORRALIN.Tests
         public static GameObject ValueSelector()
         {
             GameObject root = Prefabs.Widget("ValueSelector");
-            for (int i = 1; i <= 5; i++) AddKey(root, "Key_" + i, i, new[] { i.ToString() });
+            for (int i = 1; i <= 5; i++) Prefabs.Key(root, "Key_" + i, -0.225f + 0.15f * (i % 4), -0.15f + 0.15f * (i / 4), i.ToString());
             root.AddComponent<ValueSelector>();
             return root;
         }

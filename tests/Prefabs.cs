@@ -41,6 +41,31 @@ namespace TORRALIN.Tests
             return Child(parent, name).AddComponent<TextMesh>();
         }
 
+        /// <summary>
+        /// A field widget: its texts "Label" and "Value" first (a keyboard writes to the widget's
+        /// second text node), then a holder, then the keyboard (its parent's parent is the widget)
+        /// with its own texts.
+        /// </summary>
+        public static GameObject Field<Board>(string type, out GameObject keyboard, params string[] texts) where Board : Component
+        {
+            GameObject root = Widget(type);
+            Text(root, "Label");
+            Text(root, "Value");
+            keyboard = Child(Child(root, "Holder"), "Keyboard");
+            foreach (string text in texts) Text(keyboard, text);
+            keyboard.AddComponent<Board>();
+            return root;
+        }
+
+        /// <summary>A key: a box holding the key's values per key set, with the clips keys play.</summary>
+        public static TORRALIN.Unity.Key Key(GameObject keyboard, string name, float x, float z, params string[] values)
+        {
+            var key = Box(keyboard, name, x, 0, z, "HideKey", "ShowKey").AddComponent<TORRALIN.Unity.Key>();
+            key.Values = values;
+            key.SymbolMaterial = new Material("KeySymbol");
+            return key;
+        }
+
         /// <summary>A small box with a renderer, a collider and an animation holding the given clips.</summary>
         public static GameObject Box(GameObject parent, string name, float x, float y, float z, params string[] clips)
         {
