@@ -102,7 +102,7 @@ namespace TORRALIN.ResultsServer
             stream.Write(bytes, 0, bytes.Length);
         }
 
-        /// <summary>ResultsServer PORT FOLDER: answers until the end of standard input.</summary>
+        /// <summary>ResultsServer PORT FOLDER: answers until it is stopped.</summary>
         public static int Main(string[] args)
         {
             if (args.Length != 2)
@@ -110,10 +110,9 @@ namespace TORRALIN.ResultsServer
                 Console.Error.WriteLine("usage: ResultsServer PORT FOLDER");
                 return 2;
             }
-            TcpListener listener = Start(int.Parse(args[0]), args[1]);
+            Start(int.Parse(args[0]), args[1]);
             Console.WriteLine("Results server on 127.0.0.1:" + args[0] + ", storing into " + Path.GetFullPath(args[1]));
-            while (Console.ReadLine() != null) { }
-            listener.Stop();
+            Thread.Sleep(Timeout.Infinite);
             return 0;
         }
     }
