@@ -13,20 +13,13 @@ namespace UnityEngine
 
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-
         public Renderer renderer { get { return gameObject.renderer; } }
         public Collider collider { get { return gameObject.collider; } }
         public Camera camera { get { return gameObject.camera; } }
-        public Light light { get { return gameObject.light; } }
         public Animation animation { get { return gameObject.animation; } }
         public AudioSource audio { get { return gameObject.audio; } }
-        public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 
         /// <summary>The first such component on the object or its active ancestors.</summary>
         public T GetComponentInParent<T>()
@@ -90,8 +83,5 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Scene.StartCoroutine(this, routine); }
 
-        public void StopAllCoroutines() { Scene.StopCoroutines(this); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

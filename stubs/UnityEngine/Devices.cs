@@ -59,9 +59,6 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public bool isPlaying { get { return false; } }
-
         /// <summary>Plays nothing audible.</summary>
         public void Play() { }
 
@@ -154,8 +151,6 @@ namespace UnityEngine
 
         public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera", isFrontFacing = true } }; } }
 
-        public bool isPlaying { get; private set; }
-
         /// <summary>Shows the host's image file, else a black image of the asked size.</summary>
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
             : base(requestedWidth, requestedHeight)
@@ -173,8 +168,8 @@ namespace UnityEngine
                 }
         }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     /// <summary>A Java object on a device that is not there: answers from values the host gives.</summary>

@@ -17,8 +17,6 @@ namespace UnityEngine
         private bool activeSelfValue = true;
         private int layerValue;
 
-        public string tag = "Untagged";
-
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
@@ -28,11 +26,6 @@ namespace UnityEngine
             t.gameObject = this;
             components.Add(t);
             Scene.Register(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components) AddComponent(type);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
@@ -53,8 +46,6 @@ namespace UnityEngine
             }
         }
 
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-
         public void SetActive(bool value)
         {
             if (value == activeSelfValue) return;
@@ -70,15 +61,13 @@ namespace UnityEngine
         public Light light { get { return GetComponent<Light>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                    if (required != null && GetComponent(required) == null) AddComponent(required);
+                if (GetComponent(require.m_Type0) == null) AddComponent(require.m_Type0);
 
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
@@ -94,19 +83,9 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>()
         {
             return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
         }
 
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }

@@ -44,30 +44,10 @@ namespace UnityEngine
         /// <summary>Destroys the object at the end of the frame.</summary>
         public static void Destroy(Object obj) { if (!IsNull(obj)) Scene.ScheduleDestroy(obj); }
 
-        public static void Destroy(Object obj, float t) { Destroy(obj); }
-
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Scene.DestroyNow(obj); }
 
-        public static Object Instantiate(Object original)
-        {
-            if (original is GameObject go) return Scene.Clone(go);
-            if (original is Component c)
-            {
-                GameObject copy = Scene.Clone(c.gameObject);
-                return copy.GetComponents<Component>()[Array.IndexOf(c.gameObject.GetComponents<Component>(), c)];
-            }
-            Object clone = (Object)original.MemberwiseClone();
-            clone.name = original.name + "(Clone)";
-            return clone;
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Instantiate(original);
-            Transform t = clone is GameObject go ? go.transform : (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
+        /// <summary>A fresh copy of a game object's hierarchy, as the only kind of object the project instantiates.</summary>
+        public static Object Instantiate(Object original) { return Scene.Clone((GameObject)original); }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -87,9 +67,5 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return FindObjectsOfType<T>().FirstOrDefault();
-        }
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; directionValue = direction.normalized; }
 
         public Vector3 direction { get { return directionValue; } set { directionValue = value.normalized; } }
-
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public struct RaycastHit
@@ -152,16 +150,10 @@ namespace UnityEngine
         public float farClipPlane = 1000f;
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public float depth;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public Matrix4x4 projectionMatrix { get { return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); } }
-
-        public static Camera main
-        {
-            get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera") ?? FindObjectsOfType<Camera>().FirstOrDefault(); }
-        }
 
         /// <summary>A ray from the near plane through the screen point (pixels, origin bottom left).</summary>
         public Ray ScreenPointToRay(Vector3 position)

@@ -276,9 +276,6 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         public bool enableEmission = true;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 }

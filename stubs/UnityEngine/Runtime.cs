@@ -87,8 +87,6 @@ namespace UnityEngine
 
         public static int seed { get { return seedValue; } set { seedValue = value; generator = new System.Random(value); } }
         public static float value { get { return (float)generator.NextDouble(); } }
-        public static float Range(float min, float max) { return min + (max - min) * value; }
-        public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
     }
 
     public static class Handheld
@@ -100,9 +98,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -110,8 +110,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(c => c.owner == (object)owner); }
-
         private static void Step(Coroutine coroutine)
         {
             try
@@ -234,7 +232,7 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer };
+            var copy = new GameObject(original.name) { layer = original.layer };
             copy.isAsset = parent == null;
             if (!original.activeSelf) copy.SetActive(false);
             map[original] = copy;

@@ -94,8 +94,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 point) { return localToWorldMatrix.MultiplyPoint3x4(point); }
 
@@ -115,10 +113,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotation * turn;
             else rotation = turn * rotation;
         }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
 
         public Transform Find(string name)
         {
