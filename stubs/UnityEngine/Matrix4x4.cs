@@ -45,8 +45,6 @@ namespace UnityEngine
             set => this[row + column * 4] = value;
         }
 
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
-
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
             Matrix4x4 r = new Matrix4x4();
@@ -66,13 +64,6 @@ namespace UnityEngine
                         r[row, col] = this[col, row];
                 return r;
             }
-        }
-
-        // Full projective transform of a point, divided by the resulting w.
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return MultiplyPoint3x4(p) / w;
         }
 
         // Affine transform of a point (rotation, scale and translation; no projection).
