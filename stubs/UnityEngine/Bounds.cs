@@ -13,6 +13,7 @@ namespace UnityEngine
         public Vector3 extents { get => m_Extents; set => m_Extents = value; }
         public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
         public Vector3 min => m_Center - m_Extents;
+        public Vector3 max => m_Center + m_Extents;
 
         // Grows the box just enough to contain the point.
         public void Encapsulate(Vector3 point)
