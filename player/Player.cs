@@ -73,6 +73,11 @@ namespace TORRALIN.Player
                         trackable.ChangeStatus(words[0] == "found" ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NOT_FOUND);
                     EngineHost.Frame();
                     break;
+                case "button":
+                    EngineHost.ClickButton(argument);
+                    EngineHost.Frame();
+                    EngineHost.Frame();
+                    break;
                 case "screen":
                     Console.Write(EngineHost.ScreenText);
                     break;
@@ -104,7 +109,14 @@ namespace TORRALIN.Player
             while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
             {
                 Console.WriteLine("> " + line);
-                Execute(line);
+                try
+                {
+                    Execute(line);
+                }
+                catch (Exception exception)
+                {
+                    Console.Error.WriteLine(exception.Message);
+                }
             }
             return 0;
         }

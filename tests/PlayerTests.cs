@@ -27,7 +27,8 @@ namespace TORRALIN.Tests
             string uploads = Directory.CreateTempSubdirectory("torralin-player-uploads").FullName;
             TcpListener server = ServerStandIn.Start(0, uploads);
             string script = string.Join("\n",
-                new[] { "# open the console, show it, close it", "key Escape", "key Escape", "key Escape", "screen", "key Escape", "found Workbench" }
+                new[] { "# open the console, show a node's attributes, close it", "key Escape", "key Escape", "key Escape",
+                    "button [+]", "button USER: participant", "screen", "tap Nobody", "key Escape", "found Workbench" }
                 .Concat(Sections.Select(section => "tap " + section + "Next"))
                 .Concat(new[] { "tap SaveResults", "tap Quit", "tap Quit" }));
 
@@ -35,17 +36,19 @@ namespace TORRALIN.Tests
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
                 UseShellExecute = false,
             };
             foreach (string argument in new[] { Path.Combine(AppContext.BaseDirectory, "TORRALIN.Player.dll"), "--data", data, "Experiment.xml" })
                 start.ArgumentList.Add(argument);
             start.Environment["http_proxy"] = "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port;
-            string output;
+            string output, errors;
             using (Process player = Process.Start(start))
             {
                 player.StandardInput.Write(script + "\n");
                 player.StandardInput.Close();
                 output = player.StandardOutput.ReadToEnd();
+                errors = player.StandardError.ReadToEnd();
                 Assert.True(player.WaitForExit(60000));
                 Assert.Equal(0, player.ExitCode);
             }
@@ -53,6 +56,8 @@ namespace TORRALIN.Tests
 
             Assert.Contains("Entity Hierarchy:", output);
             Assert.Contains("[ [+] ] [ PLATFORM: tablet ]", output);
+            Assert.Contains("[ fov: 60 ]", output);
+            Assert.Contains("No object named Nobody", errors);
             Assert.Contains("Warning: Results uploaded to the server", output);
             Assert.Contains("Warning: QUIT", output);
             Assert.Single(output.Split('\n'), line => line.StartsWith("> tap Quit"));
