@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using TORRALIN.Data;
@@ -59,6 +60,42 @@ namespace TORRALIN.Tests
         }
 
         [Fact]
+        public void ReadsDotDecimalsWhiteSpaceAfterBehaviorsAndIncludesAtTheTop()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Platform platform = Load(
+                    "<torralin><resource id='main'><number id='N'>1.5</number></resource>" +
+                    "<widget id='panel' position='0.5, 2, 3' behavior='click { Section = Done; } '/></torralin>",
+                    ("more.xml", "<torralin><text id='Leaf'>leaf</text></torralin>"));
+                Assert.Equal(1.5f, platform.Resources["main"].Numbers["N"].Value);
+                Widget panel = platform.Widgets["panel"];
+                Assert.Equal(0.5f, panel.Position.X.Value);
+                Assert.Single(panel.Behavior.Actions);
+                Assert.Equal(1, panel.Behavior.Actions["click"].Reactions.ChildCount);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            // An include right under a node with no parent resolves against that node's document,
+            // or stands alone where no node owns one.
+            var top = new XmlDocument();
+            top.LoadXml("<resource><include href='more.xml'/></resource>");
+            var resource = new Resource("top");
+            new Document("Docs/main.xml", resource);
+            Serialization.Deserialize(resource, top.DocumentElement);
+            Assert.Equal("leaf", resource.Texts["Leaf"].Value);
+            top.LoadXml("<resource><include href='Docs/more.xml'/></resource>");
+            resource = new Resource("alone");
+            Serialization.Deserialize(resource, top.DocumentElement);
+            Assert.Equal("leaf", resource.Texts["Leaf"].Value);
+        }
+
+        [Fact]
         public void RefusesWrongRootAndIncludeWithoutHref()
         {
             Assert.Throws<Exception>(() => Load("<document><resource id='main'/></document>"));
@@ -86,6 +123,11 @@ namespace TORRALIN.Tests
             new Document(file, main).Serialize(1);
             changed.Load(file);
             Assert.Equal(2, changed.GetElementsByTagName("text").Count);
+
+            // The top node, which has no parent, is written under its own name.
+            new Document(file, platform).Serialize(1);
+            changed.Load(file);
+            Assert.Equal("platform", changed.DocumentElement.Name);
         }
     }
 }

@@ -50,8 +50,9 @@ namespace TORRALIN.Data
 				return;
 
 			StringSplitOptions Options = StringSplitOptions.RemoveEmptyEntries;
-			// Splitting on braces makes pieces alternate between names and reaction bodies.
-			string[] actionSplit = value.Split(new string[] { "{", "}" }, Options);
+			// Splitting on braces makes pieces alternate between names and reaction bodies; empty
+			// pieces are kept, so an empty body "{}" still takes its turn.
+			string[] actionSplit = value.Split(new string[] { "{", "}" }, StringSplitOptions.None);
 			Action NewAction = null;
 			ParseState CurrentState = ParseState.Action;
 
@@ -64,7 +65,10 @@ namespace TORRALIN.Data
 					// Name of action
 					string[] actionName = Split.Split(new string[] { " ", "\t", "\n" }, Options);
 
-					// A name with whitespace inside, or a missing name, throws.
+					// White space after the last body ends the text; a name with whitespace inside,
+					// or a missing name, throws.
+					if (actionName.Length == 0 && splitIndex == actionSplit.Length - 1)
+						break;
 					if (actionName.Length != 1)
 						throw new Exception("Invalid reaction name: [" + Split + "]");
 
@@ -78,6 +82,10 @@ namespace TORRALIN.Data
 					for (int rIndex = 0; rIndex < reactions.Length; rIndex++)
 					{
 						string Reaction = reactions[rIndex];
+
+						// White space after the last semicolon is no reaction.
+						if (Reaction.Trim().Length == 0)
+							continue;
 
 						string keyValueOperator;
 						// "+=" and "-=" are checked before "=" because both contain "=".

@@ -113,9 +113,8 @@ namespace TORRALIN.Data
 		/// <param name="value">The text that corresponds to the initialized node.</param>
 		public override void FromString(string value)
 		{
-			// float.Parse uses the current culture, so the decimal separator depends on the device
-			// locale.
-			this.Value = float.Parse(value);
+			// Documents write dot decimals whatever the device locale.
+			this.Value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public override string ToString()

@@ -54,6 +54,8 @@ namespace TORRALIN.Data
 				foreach (Node InnerNode in node)
 					InnerNodes.Add(InnerNode);
 
+				// Spaces after the last value are dropped, so the last character ends the last field.
+				text = text.TrimEnd(Serialization.WhiteSpaceSeparator);
 				int Iterator = 0;
 				string Builder = "";
 				char Character;
@@ -81,7 +83,7 @@ namespace TORRALIN.Data
 						if (InnerNode2 is Text)
 							(InnerNode2 as Text).Value = Builder;
 						else if (InnerNode2 is Number)
-							(InnerNode2 as Number).Value = float.Parse(Builder);
+							(InnerNode2 as Number).Value = float.Parse(Builder, CultureInfo.InvariantCulture);
 						else if (InnerNode2 is Boolean)
 							(InnerNode2 as Boolean).Value = bool.Parse(Builder);
 
@@ -154,7 +156,7 @@ namespace TORRALIN.Data
 			else if (node is Index)
 				(node as Index).Value = int.Parse(xmlNode.InnerText);
 			else if (node is Number)
-				(node as Number).Value = float.Parse(xmlNode.InnerText);
+				(node as Number).Value = float.Parse(xmlNode.InnerText, CultureInfo.InvariantCulture);
 
 			foreach (XmlAttribute xmlAttribute in xmlNode.Attributes)
 			{
@@ -183,15 +185,16 @@ namespace TORRALIN.Data
 						Debug.Log("Culture: " + CurrentLocale);
 					}
 
-					// Finds the nearest ancestor that owns a document, so href resolves relative
-					// to that document's file directory.
-					Node RootNode = node.Parent;
+					// Finds the nearest ancestor (the node itself at the top) that owns a document, so
+					// href resolves relative to that document's file directory, or stands alone
+					// where no node owns one.
+					Node RootNode = node.Parent ?? node;
 					while (RootNode.Document == null && RootNode.Parent != null)
 						RootNode = RootNode.Parent;
 					Document RootDocument = RootNode.Document;
 
 					string newInnerDocumentHref = xmlInnerNode.Attributes.GetNamedItem("href").InnerText;
-					string newInterDocumentPath = Path.GetDirectoryName(RootDocument.FilePath) + "/" + newInnerDocumentHref;
+					string newInterDocumentPath = RootDocument == null ? newInnerDocumentHref : Path.GetDirectoryName(RootDocument.FilePath) + "/" + newInnerDocumentHref;
 					// The included file is parsed into the current node, with the root document
 					// passed along.
 					Document newInnerDocument = new Document(newInterDocumentPath, node, RootDocument);
@@ -211,9 +214,10 @@ namespace TORRALIN.Data
 							id = xmlInnerNode.Attributes["id"].InnerText;
 
 						// A missing, empty or already used id falls back to element name plus
-						// count, e.g. the fourth "item" without an id becomes "item3".
-						if (id == null || id.Length == 0 || InnerNode.Contains(id))
-							id = xmlInnerNode.Name + InnerNode.ChildCount;
+						// count, e.g. the fourth "item" without an id becomes "item3", or plus the
+						// next count that no child uses yet.
+						for (int count = InnerNode.ChildCount; id == null || id.Length == 0 || InnerNode.Contains(id); count++)
+							id = xmlInnerNode.Name + count;
 
 						Node NewNode = InnerNode.Add(id);
 
@@ -238,7 +242,7 @@ namespace TORRALIN.Data
 				string NodeName = "";
 				// Members of a set are written under the set's name and carry their own name in an
 				// id attribute, matching how Deserialize reads them back.
-				if (node.Parent.GetType().IsGenericType)
+				if (node.Parent != null && node.Parent.GetType().IsGenericType)
 					NodeName = node.Parent.Name;
 				else
 					NodeName = node.Name;

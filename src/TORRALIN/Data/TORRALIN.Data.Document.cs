@@ -128,11 +128,11 @@ namespace TORRALIN.Data {
                         }
 
                         // Update array name if it isn't set or if it contains another name
-                        if(arrayName == null || arrayName.Length == 0 || rootNode.Contains(arrayName)) {
+                        for(int count = rootNode.ChildCount; arrayName == null || arrayName.Length == 0 || rootNode.Contains(arrayName); count++) {
                             // A missing, empty or already used id falls back to the element name
-                            // plus the current count. For example, a "button" added to a root with
-                            // two children becomes "button2".
-                            arrayName = childNode.Name + rootNode.ChildCount;
+                            // plus the current count, or the next count no child uses yet. For
+                            // example, a "button" added to a root with two children becomes "button2".
+                            arrayName = childNode.Name + count;
                         }
 
                         // Add node to root
