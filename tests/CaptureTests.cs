@@ -131,9 +131,14 @@ namespace TORRALIN.Tests
             Assert.False(SceneFixture.Widget("Avatar").Selected);
             Assert.Equal("Avatar ready", SceneFixture.Resource("Avatar.Value").Value);
 
+            // Once the keyboard is gone, the user's data settles without it.
+            Object.Destroy(Find("Avatar", "Keyboard"));
+            EngineHost.Frame();
+            int times = persona.TimesUpdated;
             persona.Gender.Update(gender);
             persona.Laterality.Update(laterality);
             EngineHost.Frame();
+            Assert.Equal(times + 1, persona.TimesUpdated);
         }
     }
 }

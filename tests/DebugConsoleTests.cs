@@ -17,6 +17,7 @@ namespace TORRALIN.Tests
             Debug.Log("console test log");
             Debug.LogWarning("console test warning");
             Debug.LogException(new System.Exception("console test exception"));
+            Assert.True(DebugConsole.IsActivated());
             Debug.LogError("console test error");
             Assert.True(DebugConsole.IsActivated());
             EngineHost.ClickButton("USER: participant");
@@ -29,7 +30,7 @@ namespace TORRALIN.Tests
             Assert.Contains("[ console test error", screen);
             Assert.DoesNotContain("[ StartQCAR ]", screen);
             Assert.DoesNotContain("QCARWrapper console test", screen);
-            Assert.DoesNotContain("console test exception", screen);
+            Assert.Contains("[ Exception: console test exception", screen);
             Assert.Contains("Entity Attributes:\n    [ position: ", screen);
             Assert.Contains("[ fov: ", screen);
 

@@ -92,8 +92,17 @@ namespace TORRALIN.Tests
             DateTime today = DateTime.Today;
             Assert.Equal((today.Year - 1985 - (today < new DateTime(today.Year, 1, 31) ? 1 : 0)).ToString(), SceneFixture.Resource("UserAge").Value);
 
-            // Four options make two pages; pages wrap, an empty slot is ignored.
+            // A birth date after today is age zero, with no exception to open the console.
+            int years = DateTime.Today.Year - 1984;
+            Press("Birthday", Enumerable.Repeat("Key_32", years).ToArray());
+            Assert.Equal("0", SceneFixture.Resource("UserAge").Value);
+            Assert.False(DebugConsole.IsActivated());
+            Press("Birthday", Enumerable.Repeat("Key_31", years).ToArray());
+
+            // Four options make two pages; pages wrap, an empty slot is ignored, a page key stores nothing.
+            int gender = persona.Gender.Value;
             Press("Gender", "Key_12");
+            Assert.Equal(gender, persona.Gender.Value);
             Assert.Equal("2/2", Symbol("Gender", "PageNumber"));
             Assert.Equal("Other", Symbol("Gender", "Key_11"));
             Press("Gender", "Key_21", "Key_32", "Key_31");
@@ -118,6 +127,11 @@ namespace TORRALIN.Tests
             Assert.Equal("Music y Travel", Value("Interests"));
             Press("Interests", "Key_1");
             Assert.Equal("Travel", persona.Interests.Value);
+            // Shown as the complex value, stored as chosen.
+            Press("Interests", "Key_2", "Key_3");
+            Assert.Equal("Many interests", Value("Interests"));
+            Assert.Equal("Cinema y Reading y Travel", persona.Interests.Value);
+            Press("Interests", "Key_2", "Key_3");
 
             // The colour becomes the main colour, which tints the key materials of every widget.
             Press("MainColor", "Key_Color5");

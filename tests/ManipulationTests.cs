@@ -92,8 +92,17 @@ namespace TORRALIN.Tests
             Assert.Equal(int.Parse(errors) + 1, int.Parse(SceneFixture.Resource("UseCase2BErrors").Value));
 
             Player.Player.Execute("tap ScaleOperation");
+            // The X handles, like the others, narrow the object when dragged inward.
+            float width = Widget(resized).WidgetNode.Size.X;
+            Vector3 hit = Press(resized, "Scale/ScaleXP");
+            Hold(hit - new Vector3(0.01f, 0, 0));
+            Assert.Equal(width - 0.01f, (float)Widget(resized).WidgetNode.Size.X, 4);
+            Point(hit, true);
+            Point(hit, false);
+            Assert.Equal(width, (float)Widget(resized).WidgetNode.Size.X, 4);
+
             string scaleErrors = SceneFixture.Resource("UseCase2CErrors").Value;
-            Vector3 hit = Press(resized, "Scale/ScaleZP");
+            hit = Press(resized, "Scale/ScaleZP");
             Hold(hit + new Vector3(0, 0, 0.01f));
             Assert.Equal(0.07f, (float)Widget(resized).WidgetNode.Size.Z, 4);
             Assert.False(Achieved("ManipulationTarget1"));

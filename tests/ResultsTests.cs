@@ -86,6 +86,11 @@ namespace TORRALIN.Tests
             finally { Console.SetOut(output); }
             Assert.Single(Directory.GetFiles(data, "*.xml"));
             Assert.Contains("Exception: WebException", log.ToString());
+            // The logged exception opens the debug console, as an error does; one Escape closes it.
+            Assert.True(DebugConsole.IsActivated());
+            EngineHost.KeyDown(KeyCode.Escape);
+            EngineHost.Frame();
+            Assert.False(DebugConsole.IsActivated());
         }
     }
 }

@@ -82,6 +82,13 @@ namespace TORRALIN.Tests
             Assert.False(SceneFixture.Widget("EULA").Enabled);
             Assert.True(SceneFixture.Widget("GeneralInstructions").Enabled);
             Assert.True(SceneFixture.Widget("GeneralInstructionsNext").Enabled);
+
+            // A press over empty space, released over the button tapped before, is no click.
+            SceneFixture.GoTo("EULA");
+            EngineHost.Pointer(0, 0, true);
+            EngineHost.Frame();
+            Pointer.Point(GameObject.Find("EULANext").transform.position, false);
+            Assert.Equal("EULA", SceneFixture.Resource("Section").Value);
         }
 
         [Fact]
@@ -102,6 +109,13 @@ namespace TORRALIN.Tests
             SceneFixture.Send(GameObject.Find("Counter"), "OnClicked");
             Assert.Equal(before + 2, int.Parse(SceneFixture.Resource("UseCase1BErrors").Value));
             Assert.Throws<Exception>(() => SceneFixture.Widget("Counter").React("check"));
+
+            // A widget without an animation goes on without an exception, which would open the console.
+            UnityEngine.Object.DestroyImmediate(GameObject.Find("Counter").animation);
+            SceneFixture.GoTo("UseCase1Instructions");
+            SceneFixture.GoTo("UseCase1Execution");
+            SceneFixture.Frames(1);
+            Assert.False(DebugConsole.IsActivated());
         }
     }
 }

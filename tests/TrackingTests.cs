@@ -17,9 +17,9 @@ namespace TORRALIN.Tests
             var trackable = marker.EntityObject.GetComponent<ImageTargetBehaviour>();
             Assert.Equal("Marker: Workbench", marker.EntityObject.name);
 
-            // The first change only binds the resource; later ones write it.
+            // Every change writes the resource, the first one too.
             trackable.ChangeStatus(TrackableBehaviour.Status.TRACKED);
-            Assert.Equal("False", SceneFixture.Resource("MarkerDetected").Value);
+            Assert.Equal("True", SceneFixture.Resource("MarkerDetected").Value);
             trackable.ChangeStatus(TrackableBehaviour.Status.NOT_FOUND);
             Assert.Equal("False", SceneFixture.Resource("MarkerDetected").Value);
             trackable.ChangeStatus(TrackableBehaviour.Status.TRACKED);

@@ -90,14 +90,13 @@ namespace TORRALIN.Unity
                 // EXTENDED_TRACKED. Every other status clears the flag.
                 Detected = newStatus == TrackableBehaviour.Status.DETECTED || newStatus == TrackableBehaviour.Status.TRACKED || newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
 
-                // The first state change only binds the "MarkerDetected" text node and writes
-                // nothing to it. From the second change on, the value is written as "True" or
-                // "False". Binding needs Root.Instance to have at least one platform with at least
-                // one resource.
+                // The first state change binds the "MarkerDetected" text node; every change writes
+                // the value as "True" or "False". Binding needs Root.Instance to have at least one
+                // platform with at least one resource.
+                if (this.ResourceNode == null && Root.Instance != null)
+                    this.ResourceNode = Root.Instance.Platforms[0].Resources[0].Texts["MarkerDetected"];
                 if (this.ResourceNode != null)
                     this.ResourceNode.Value = Detected.ToString();
-                else if (Root.Instance != null)
-                    this.ResourceNode = Root.Instance.Platforms[0].Resources[0].Texts["MarkerDetected"];
             }
         }
 
@@ -167,17 +166,23 @@ namespace TORRALIN.Unity
                 
                 // Enumerate and index markers on screen
                 GameObject markerObject = GameObject.Find("New Game Object");
+                List<GameObject> skippedObjects = new List<GameObject>();
                 
-                // Each pass renames its object through the Marker constructor, so the next Find
-                // returns a different object. The loop stops once no object with that name is
-                // left.
+                // Each pass renames its object, through the Marker constructor or while it is
+                // skipped, so the next Find returns a different object. The loop stops once no
+                // object with that name is left; skipped objects get their name back.
                 while (markerObject != null)
                 {
                     ImageTargetBehaviour trackableBehaviour = markerObject.GetComponent<ImageTargetBehaviour>();
                     
                     // Skip if object is not a "Trackable"
                     if (trackableBehaviour == null)
+                    {
+                        skippedObjects.Add(markerObject);
+                        markerObject.name = "Skipped New Game Object";
+                        markerObject = GameObject.Find("New Game Object");
                         continue;
+                    }
                     
                     Marker newMarker = new Marker(markerObject);
                     // Dictionary.Add throws if two targets share a TrackableName.
@@ -185,6 +190,8 @@ namespace TORRALIN.Unity
                     
                     markerObject = GameObject.Find("New Game Object");
                 }
+                foreach (GameObject skippedObject in skippedObjects)
+                    skippedObject.name = "New Game Object";
                 
                 // Discovery runs only once. A marker created after this pass is never indexed.
                 Initialized = true;

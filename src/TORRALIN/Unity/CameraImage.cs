@@ -73,15 +73,15 @@ public class CameraImage : MonoBehaviour {
 				CameraImage.FinalImage = new Texture2D (w, h);
 
 				float scaleFactorMultiplier = 0.9f;
-				// The ratio is between the capture height and 256, times 0.9; a 512 pixel high
-				// capture gives 1.8 source pixels per output pixel.
+				// The ratio is the capture height over 256, times 0.9; a 512 pixel high capture
+				// gives 1.8 source pixels per output pixel, a 128 pixel high one 0.45.
 				float scaleFactor = 0;
 
 				// Get Factor By Which To Multiple Texture Size To Convert Into Material Texture
 				if (height > h)
 						scaleFactor = ((float)height) / ((float)h) * scaleFactorMultiplier;  
 				else
-						scaleFactor = ((float)h) / ((float)height) * scaleFactorMultiplier; 
+						scaleFactor = ((float)height) / ((float)h) * scaleFactorMultiplier; 
 
 				// Iterate Through Final Image Pixel By Pixel
 				for (int i = 0; i < w; i++) {

@@ -188,9 +188,11 @@ namespace TORRALIN.Unity
 					ConsoleMessages.Add(new ScrollList.Element(message, Yellow, null, true, null));
 					break;
 				}
+				case LogType.Exception:
+				case LogType.Assert:
 				case LogType.Error:
 				{
-					// Errors carry their stack trace on the following lines; plain logs and
+					// Errors, exceptions and assertions carry their stack trace on the following lines; plain logs and
 					// warnings do not.
 					ConsoleMessages.Add(new ScrollList.Element(message + "\n" + stackTrace, Red, null, true, null));
 					// An error forces the console open by zeroing the countdown, so the next OnGUI
@@ -660,11 +662,11 @@ namespace TORRALIN.Unity
 				GUILayout.BeginHorizontal();
 				{
 					// Present a button to repopulate the container contents
-					if (GUILayout.Button(new GUIContent("Clear")))
+					if (GUILayout.Button(new GUIContent(Buttons.ToString())))
 					{
 						Clear();
 						// Resetting Updated lets the next DrawWindow rebuild the hierarchy, so on
-						// that list the Clear button refreshes it.
+						// that list the Update button refreshes it.
 						Updated = false;
 					}
 				}

@@ -58,8 +58,11 @@ namespace TORRALIN.Unity {
                 TimePressed = 0;
                 return;
             } else {
-                TimeReleased += Time.deltaTime;
-                TimePressed = 0;
+                TimePressed += Time.deltaTime;
+                TimeReleased = 0;
+                // A new press forgets the object of the previous one, even over empty space.
+                if (CurrentAction == Action.Press)
+                    InitialObject = null;
                 foreach (Camera camera in CameraList) {
                     Ray cameraRay = camera.ScreenPointToRay(RawPosition);
                     // One bit set for the camera's layer, e.g. layer 8 gives 256, so each camera

@@ -178,6 +178,15 @@ namespace TORRALIN.Unity
 		}
 		
 		/// <summary>
+		/// The handlers on the user's data go with the keyboard.
+		/// </summary>
+		private void OnDestroy()
+		{
+			Root.Instance.Users[0].Personas[0].Gender.UpdatePerformed -= UpdateAvatarValues;
+			Root.Instance.Users[0].Personas[0].Laterality.UpdatePerformed -= UpdateAvatarValues;
+		}
+		
+		/// <summary>
 		/// Selecting the widget again after it has a value counts as a correction.
 		/// </summary>
 		private void OnWidgetSelected(WidgetBehaviour widget)

@@ -90,8 +90,8 @@ namespace TORRALIN.Unity
 					// Apply change
 					this.Date = this.Date.AddDays(-1);
 					
-					// Check for month boundaries
-					if(this.Date.Month != d.Month) this.Date = this.Date.AddMonths(1);
+					// Check for month boundaries: wrap to the last day of the same month
+					if(this.Date.Month != d.Month) this.Date = d.AddDays(DateTime.DaysInMonth(d.Year, d.Month) - 1);
 					break;
 					
 				case "Key_12":
@@ -150,6 +150,8 @@ namespace TORRALIN.Unity
 			// Display age (to check for errors)
 			DateTime ytod = new DateTime(1,1,1);
 			TimeSpan age = DateTime.Now - this.Date;
+			// A birth date after today gives age zero
+			if(age < TimeSpan.Zero) age = TimeSpan.Zero;
 			
 			TORRALIN.Data.Text t = Manager.GetResource(null, "UserAge");
 			t.Update(((ytod + age).Year -1).ToString());

@@ -100,8 +100,8 @@ namespace TORRALIN.Unity
 
             // Generate chosen value
             string finalValue = "";
-            // Chosen options are joined in key order with " y ", e.g. "cine y deporte". Once the
-            // text passes 20 characters, the whole text is replaced by the ComplexValue resource.
+            // Chosen options are joined in key order with " y ", e.g. "cine y deporte", and stored
+            // as the interests. Text over 20 characters is shown as the ComplexValue resource.
             for (int i = 0; i < 9; i++)
             {
                 if (Values[i])
@@ -109,15 +109,13 @@ namespace TORRALIN.Unity
                     if (finalValue.Length > 0)
                         finalValue += " y ";
                     finalValue += Options[i];
-
-                    // Limit chosen values display
-                    if (finalValue.Length > 20)
-                    {
-                        finalValue = Manager.GetResource(ParentWidgetNode, "ComplexValue").Value;
-                        break;
-                    }
                 }
             }
+            string interests = finalValue;
+
+            // Limit chosen values display
+            if (finalValue.Length > 20)
+                finalValue = Manager.GetResource(ParentWidgetNode, "ComplexValue").Value;
 
             // Add default if no values
             if (finalValue == "")
@@ -127,7 +125,7 @@ namespace TORRALIN.Unity
             TextNode.Update(finalValue);
 
             // Generate interests
-            TORRALIN.Model.Root.Instance.Users[0].Personas[0].Interests.Update(finalValue);
+            TORRALIN.Model.Root.Instance.Users[0].Personas[0].Interests.Update(interests);
         }
     }
 }

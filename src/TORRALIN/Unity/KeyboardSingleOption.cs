@@ -156,9 +156,10 @@ namespace TORRALIN.Unity
                 if (k.name == "Key_11" || k.name == "Key_21" || k.name == "Key_31" || k.name == "PageNumber")
                     k.ChangeIndex(CurrentPage, true);
 
-            // Store chosen gender
+            // Store chosen gender, once an option is picked
 
-            TORRALIN.Model.Root.Instance.Users[0].Personas[0].Gender.Update(CurrentPage * 3 + CurrentIndex);
+            if (key.name == "Key_11" || key.name == "Key_21" || key.name == "Key_31")
+                TORRALIN.Model.Root.Instance.Users[0].Personas[0].Gender.Update(CurrentPage * 3 + CurrentIndex);
         }
     }
 }

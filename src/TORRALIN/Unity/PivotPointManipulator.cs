@@ -429,13 +429,13 @@ namespace TORRALIN.Unity {
         switch(component.name) {
           case "ScaleXN":
             // The N and P handles mirror the same offset to opposite sides of the widget. For
-            // example, size.x 0.08 and i 0.05 give −0.03 for XN and +0.03 for XP.
-            go.transform.localPosition = new Vector3(i - size.x, 0.0f, 0.0f) + selfPosition;
+            // example, size.x 0.08 and i 0.05 give +0.03 for XN and −0.03 for XP.
+            go.transform.localPosition = new Vector3(-(i - size.x), 0.0f, 0.0f) + selfPosition;
             dbc.size = new Vector3(GridCellSize, ManipulatorMinSize, ManipulatorMaxSize);
             rbc.size = new Vector3(GridCellSize, ManipulatorMaxSize, ManipulatorMinSize);
             break;
           case "ScaleXP":
-            go.transform.localPosition = new Vector3(-(i - size.x), 0.0f, 0.0f) + selfPosition;
+            go.transform.localPosition = new Vector3(i - size.x, 0.0f, 0.0f) + selfPosition;
             dbc.size = new Vector3(GridCellSize, ManipulatorMinSize, ManipulatorMaxSize);
             rbc.size = new Vector3(GridCellSize, ManipulatorMaxSize, ManipulatorMinSize);
             break;

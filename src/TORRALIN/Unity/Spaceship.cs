@@ -57,7 +57,7 @@ namespace TORRALIN.Unity
 				Shield.collider.enabled = false;
 				ShipAcceleration = 0.001f;
 				Smoke.gameObject.SetActive(true);
-				Smoke.enableEmission = true;
+				Smoke.enableEmission = Smoke.renderer.enabled = true;
 				OutputManager.PlaySound("SelectionWin", transform.position, 1.0f);
 			}
 

@@ -105,13 +105,13 @@ namespace TORRALIN.Unity
 				{
 					OutputManager.PlaySound("SelectionError", transform.position, 1.0f);
 					StructuralIntegrity.Update((int.Parse(StructuralIntegrity.Value) - damage).ToString());
+					// A hit during a running flash keeps the colour the flash returns to.
+					if (DamageTime == 0)
+						DamageOriginalColor = renderer.material.color;
 					DamageCurrentTime = 0;
 					// A damage of 10 gives a 1 s flash from the inverted colour back to the
 					// original.
 					DamageTime = (float)damage / 10;
-					// A hit during a running flash takes the current tinted colour as the one to
-					// return to.
-					DamageOriginalColor = renderer.material.color;
 					DamageColor = new Color(1 - DamageOriginalColor.r, 1 - DamageOriginalColor.g, 1 - DamageOriginalColor.b, 1 - DamageOriginalColor.a);
 				}
 			}

@@ -275,18 +275,25 @@ namespace TORRALIN.Unity
 
         /// <summary>
         /// A renderer still on with zero world scale after the animation ends means the hide
-        /// animation has finished, so the widget is then disabled and hidden for good. This needs
-        /// an Animation component.
+        /// animation has finished, so the widget is then disabled and hidden for good. A widget
+        /// with no Animation component has no hide animation to wait for.
         /// </summary>
         private void Update()
         {
             // Update visibility depending on animation
             foreach (Renderer r in Renderers)
-                if (r.enabled && !animation.isPlaying && r.transform.lossyScale.magnitude == 0.0f)
+                if (r.enabled && animation != null && !animation.isPlaying && r.transform.lossyScale.magnitude == 0.0f)
                 {
                     SetEnabled(false);
                     SetVisible(false);
                 }
+        }
+
+        private void OnDestroy()
+        {
+            // Leave the selection group, so selecting another member does not reach this one
+            if (SelectionGroup != null)
+                SelectionGroups[SelectionGroup].Remove(this);
         }
 
         private void OnPressed()
