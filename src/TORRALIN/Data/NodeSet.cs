@@ -111,7 +111,7 @@ namespace TORRALIN.Data
 
 			foreach (NodeType Child in this.Children.Values)
 			{
-				if ((object)Child == (object)node)
+				if (Child == node)
 					return Index;
 
 				Index++;

@@ -60,11 +60,11 @@ namespace TORRALIN.Data
 				string Builder = "";
 				char Character;
 				int InnerNodeIndex = 0;
-				Node InnerNode2;
+				Node FieldNode;
 				while (Iterator < text.Length)
 				{
 					Character = text[Iterator++];
-					InnerNode2 = InnerNodes[InnerNodeIndex];
+					FieldNode = InnerNodes[InnerNodeIndex];
 
 					// Spaces are dropped anywhere, so values inside a field cannot contain spaces.
 					if (Character == Serialization.WhiteSpaceSeparator)
@@ -80,12 +80,12 @@ namespace TORRALIN.Data
 
 						// Only Text, Number and Boolean children are filled; any other child type
 						// consumes a field and ignores it.
-						if (InnerNode2 is Text)
-							(InnerNode2 as Text).Value = Builder;
-						else if (InnerNode2 is Number)
-							(InnerNode2 as Number).Value = float.Parse(Builder, CultureInfo.InvariantCulture);
-						else if (InnerNode2 is Boolean)
-							(InnerNode2 as Boolean).Value = bool.Parse(Builder);
+						if (FieldNode is Text)
+							(FieldNode as Text).Value = Builder;
+						else if (FieldNode is Number)
+							(FieldNode as Number).Value = float.Parse(Builder, CultureInfo.InvariantCulture);
+						else if (FieldNode is Boolean)
+							(FieldNode as Boolean).Value = bool.Parse(Builder);
 
 						Builder = "";
 
@@ -194,10 +194,10 @@ namespace TORRALIN.Data
 					Document RootDocument = RootNode.Document;
 
 					string newInnerDocumentHref = xmlInnerNode.Attributes.GetNamedItem("href").InnerText;
-					string newInterDocumentPath = RootDocument == null ? newInnerDocumentHref : Path.GetDirectoryName(RootDocument.FilePath) + "/" + newInnerDocumentHref;
+					string newInnerDocumentPath = RootDocument == null ? newInnerDocumentHref : Path.GetDirectoryName(RootDocument.FilePath) + "/" + newInnerDocumentHref;
 					// The included file is parsed into the current node, with the root document
 					// passed along.
-					Document newInnerDocument = new Document(newInterDocumentPath, node, RootDocument);
+					Document newInnerDocument = new Document(newInnerDocumentPath, node, RootDocument);
 					newInnerDocument.Deserialize();
 				}
 				else if (node.Contains(xmlInnerNode.Name))
