@@ -133,12 +133,12 @@ namespace TORRALIN.Unity {
             return null;
         }
 
-        public delegate void DelayedFuntion();
-        public static void Invoke (float time, DelayedFuntion delayedFunction) {
+        public delegate void DelayedFunction();
+        public static void Invoke (float time, DelayedFunction delayedFunction) {
             Instance.StartCoroutine(Instance.InvokeAfterTime(time, delayedFunction));
         }
 
-        IEnumerator InvokeAfterTime (float waitTime, DelayedFuntion delayedFunction) {
+        IEnumerator InvokeAfterTime (float waitTime, DelayedFunction delayedFunction) {
             yield return new WaitForSeconds(waitTime);
             delayedFunction();
         }
