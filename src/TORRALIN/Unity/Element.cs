@@ -6,7 +6,6 @@ using TORRALIN.Data;
 using TORRALIN.Model;
 using Color = UnityEngine.Color;
 using Environment = TORRALIN.Model.Environment;
-using Real = System.Single;
 
 namespace TORRALIN.Unity
 {
@@ -295,7 +294,7 @@ namespace TORRALIN.Unity
                     {
                         // Create Ambient Light
                         RenderSettings.ambientLight =
-                            ToColor(force.Color) * ((Real)force.Magnitude);
+                            ToColor(force.Color) * ((float)force.Magnitude);
                     }
                     else
                     {
@@ -310,10 +309,10 @@ namespace TORRALIN.Unity
                         else
                         {
                             lightComponent.type = LightType.Spot;
-                            lightComponent.spotAngle = (Single)((Real)force.Angle);
+                            lightComponent.spotAngle = (float)force.Angle;
                         }
 
-                        lightComponent.intensity = (Single)((Real)force.Magnitude);
+                        lightComponent.intensity = (float)force.Magnitude;
                         lightComponent.color = ToColor(force.Color);
                         // Shadows are off, so the shadow bias below has no effect until shadows
                         // are turned on.
@@ -364,10 +363,8 @@ namespace TORRALIN.Unity
                 }
 
                 // Update The Position And Orientation
-                foreach (var child in this.Children)
+                foreach (var element in this.Children)
                 {
-                    var element = child;
-
                     // Get Entity
                     var presence = (Entity)element.Node;
 
@@ -384,7 +381,7 @@ namespace TORRALIN.Unity
 
                     // Field of view is applied only while the value is not flagged as updated.
                     if (!user.FieldOfView.Updated)
-                        this.GetElement(presence).Existence.camera.fieldOfView = (Single)((Real)user.FieldOfView);
+                        this.GetElement(presence).Existence.camera.fieldOfView = (float)user.FieldOfView;
                 }
 
                 return;
@@ -434,10 +431,8 @@ namespace TORRALIN.Unity
                 context.Active = true;
 
                 // Process Conditions
-                foreach (Context.Condition item in context.Conditions)
+                foreach (Context.Condition condition in context.Conditions)
                 {
-                    var condition = item;
-
                     if (condition.Node == null)
                     {
                         // The key is looked up globally first, then relative to the widget; if
@@ -491,8 +486,8 @@ namespace TORRALIN.Unity
                 }
 
                 // Update Game Object State!
-                var gameObject = GetElementComponent<WidgetBehaviour>(widget);
-                gameObject.Enabled = context.Active;
+                var behaviour = GetElementComponent<WidgetBehaviour>(widget);
+                behaviour.Enabled = context.Active;
 
                 return;
             }
@@ -639,7 +634,7 @@ namespace TORRALIN.Unity
                     foreach (TextMesh editableText in behaviour.Texts)
                     {
                         // Get Node With Name!
-                        Text text = (Text)Manager.GetResource(widget, editableText.name);
+                        Text text = Manager.GetResource(widget, editableText.name);
 
                         if (text != null)
                             text.UpdatePerformed += widget.RequestUpdate;
@@ -656,7 +651,7 @@ namespace TORRALIN.Unity
                             continue;
 
                         // Get Node With Name!
-                        Text fileNameNode = (Text)Manager.GetResource(widget, imageComponent.FileName);
+                        Text fileNameNode = Manager.GetResource(widget, imageComponent.FileName);
 
                         // Throws when no text node matches the image's file name.
                         imageComponent.gameObject.renderer.material.mainTexture = Resources.Load(fileNameNode.Value) as Texture;
@@ -745,7 +740,7 @@ namespace TORRALIN.Unity
 
         public static Vector3 ToVector3(Vector vector)
         {
-            return new Vector3((Single)((Real)vector.X), (Single)((Real)vector.Y), (Single)((Real)vector.Z));
+            return new Vector3((float)vector.X, (float)vector.Y, (float)vector.Z);
         }
 
         public static Vector ToVector(Vector3 vector)
@@ -755,7 +750,7 @@ namespace TORRALIN.Unity
 
         public static Color ToColor(TORRALIN.Data.Color color)
         {
-            return new Color((Single)((Real)color.R), (Single)((Real)color.G), (Single)((Real)color.B));
+            return new Color((float)color.R, (float)color.G, (float)color.B);
         }
 
         #endregion
@@ -804,9 +799,9 @@ namespace TORRALIN.Unity
 
                         // Change Color
                         renderer.material.color = new Color(
-                                ((Real)mainColor.R) * materialOffsets[name],
-                                ((Real)mainColor.G) * materialOffsets[name],
-                                ((Real)mainColor.B) * materialOffsets[name],
+                                ((float)mainColor.R) * materialOffsets[name],
+                                ((float)mainColor.G) * materialOffsets[name],
+                                ((float)mainColor.B) * materialOffsets[name],
                                 renderer.material.color.a);
 
                         // Return Offset
