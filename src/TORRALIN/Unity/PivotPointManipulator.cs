@@ -91,7 +91,7 @@ namespace TORRALIN.Unity {
       Vector3 originalWidgetScale = new Vector3((float)WidgetNode.Size.X, (float)WidgetNode.Size.Y, (float)WidgetNode.Size.Z) * 10.0f;
 
       if(WidgetObject.animation.isPlaying)
-        WidgetObject.transform.localScale = Cross(widgetScale, originalWidgetScale);
+        WidgetObject.transform.localScale = Scale(widgetScale, originalWidgetScale);
       else
         WidgetObject.transform.localScale = originalWidgetScale;
 
@@ -113,26 +113,24 @@ namespace TORRALIN.Unity {
         return;
       }
 
-      float deltaTime = Time.deltaTime;
-
       BoundingBox.transform.position = WidgetObject.renderer.bounds.center;
       BoundingBox.transform.rotation = transform.rotation;
       // NormalizedScale cancels the parent scale, so the box matches the widget's world-space
       // renderer bounds.
-      BoundingBox.transform.localScale = Cross(NormalizedScale(BoundingBox) * 10.0f, WidgetObject.renderer.bounds.size);
+      BoundingBox.transform.localScale = Scale(NormalizedScale(BoundingBox) * 10.0f, WidgetObject.renderer.bounds.size);
       BoundingBox.transform.eulerAngles = Vector3.zero;
 
       // Each frame's duration is added to the task that matches the active operation. No time is
       // logged when no operation is active.
       switch(CurrentManipulationOperation) {
         case ManipulationOperation.Translate:
-          MetricsManager.AddTime(MetricsManager.TaskId.UC2A, deltaTime);
+          MetricsManager.AddTime(MetricsManager.TaskId.UC2A, Time.deltaTime);
           break;
         case ManipulationOperation.Rotate:
-          MetricsManager.AddTime(MetricsManager.TaskId.UC2B, deltaTime);
+          MetricsManager.AddTime(MetricsManager.TaskId.UC2B, Time.deltaTime);
           break;
         case ManipulationOperation.Scale:
-          MetricsManager.AddTime(MetricsManager.TaskId.UC2C, deltaTime);
+          MetricsManager.AddTime(MetricsManager.TaskId.UC2C, Time.deltaTime);
           break;
         default:
           break;
@@ -140,9 +138,9 @@ namespace TORRALIN.Unity {
     }
 
     /// <summary>
-    /// This is a component-wise product, not a vector cross product.
+    /// The component-wise product, as Vector3.Scale gives it.
     /// </summary>
-    private Vector3 Cross(Vector3 v1, Vector3 v2) {
+    private Vector3 Scale(Vector3 v1, Vector3 v2) {
       return new Vector3(
         v1.x * v2.x,
         v1.y * v2.y,
@@ -215,9 +213,7 @@ namespace TORRALIN.Unity {
       // The position in the parent widget, the frame of the grid and of WidgetNode.Position.
       Vector3 selfPosition = WidgetObject.transform.localPosition;
 
-      Vector3 vector = InputManager.Hit.point;
-
-      Vector3 direction = vector - selfPosition;
+      Vector3 direction = InputManager.Hit.point - selfPosition;
 
       ManipulatorHelper = new GameObject("ManipulatorHelper");
       ManipulatorHelper.layer = WidgetObject.layer;
@@ -292,11 +288,10 @@ namespace TORRALIN.Unity {
       ManipulatorHelper = new GameObject("ManipulatorHelper");
       ManipulatorHelper.layer = WidgetObject.layer;
 
-      // 0.017453292 converts degrees to radians. With a 15° snap and size 0.1, v1 = cos 15° · 0.1
-      // ≈ 0.0966 and v2 = sin 15° · 0.1 / 2 ≈ 0.0129, so one blade spans a single snap step at
-      // radius v1.
-      float v1 = Mathf.Cos(0.017453292f * RotateManipulatorSnapAngle) * RotateManipulatorSize;
-      float v2 = Mathf.Sin(0.017453292f * RotateManipulatorSnapAngle) * RotateManipulatorSize / 2.0f;
+      // With a 15° snap and size 0.1, v1 = cos 15° · 0.1 ≈ 0.0966 and v2 = sin 15° · 0.1 / 2
+      // ≈ 0.0129, so one blade spans a single snap step at radius v1.
+      float v1 = Mathf.Cos(Mathf.Deg2Rad * RotateManipulatorSnapAngle) * RotateManipulatorSize;
+      float v2 = Mathf.Sin(Mathf.Deg2Rad * RotateManipulatorSnapAngle) * RotateManipulatorSize / 2.0f;
       float wd = RotateManipulatorWidth / 2.0f;
 
       Mesh mesh = new Mesh();
@@ -384,9 +379,7 @@ namespace TORRALIN.Unity {
     private void CreateScaleHelper(ManipulatorComponent component) {
       Vector3 selfPosition = WidgetObject.transform.position;
 
-      Vector3 vector = InputManager.Hit.point;
-
-      Vector3 direction = vector - selfPosition;
+      Vector3 direction = InputManager.Hit.point - selfPosition;
       Vector3 size = new Vector3((float)WidgetNode.Size.X, (float)WidgetNode.Size.Y, (float)WidgetNode.Size.Z);
 
       ManipulatorHelper = new GameObject("ManipulatorHelper");
@@ -492,10 +485,8 @@ namespace TORRALIN.Unity {
           // only land on the helper colliders. Release turns them back on.
           WidgetObject.collider.enabled = false;
 
-          foreach(Collider cd in ComponentColliders) {
-            Collider collider = cd;
-            collider.enabled = false;
-          }
+          foreach(Collider cd in ComponentColliders)
+            cd.enabled = false;
 
           if(ManipulatorHelper != null)
             Destroy(ManipulatorHelper);
@@ -521,10 +512,9 @@ namespace TORRALIN.Unity {
           }
 
           foreach(ManipulatorComponent mc in components) {
-            ManipulatorComponent component1 = mc;
             // Setting the scale to zero hides the handles of other axes while one axis is being
             // dragged.
-            if(component1.Axes != component.Axes) component1.transform.localScale = Vector3.zero;
+            if(mc.Axes != component.Axes) mc.transform.localScale = Vector3.zero;
           }
 
           switch(CurrentManipulationOperation) {
@@ -608,14 +598,11 @@ namespace TORRALIN.Unity {
 
           WidgetObject.collider.enabled = true;
 
-          foreach(Collider cd in ComponentColliders) {
-            Collider collider = cd;
-            collider.enabled = true;
-          }
+          foreach(Collider cd in ComponentColliders)
+            cd.enabled = true;
 
           foreach(ManipulatorComponent mc in components) {
-            ManipulatorComponent component1 = mc;
-            if(component1.Axes != component.Axes) component1.transform.localScale = Vector3.one;
+            if(mc.Axes != component.Axes) mc.transform.localScale = Vector3.one;
           }
 
           break;
