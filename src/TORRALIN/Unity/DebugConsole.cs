@@ -406,7 +406,7 @@ namespace TORRALIN.Unity
 			// is drawn axis-aligned at the collider's own size.
 			Vector3 bc = collider.center + collider.gameObject.transform.position;
 			Vector3 bs = collider.size;
-			Vector3[] min =
+			Vector3[] corners =
 			{
 				new Vector3(bc.x - bs.x / 2, bc.y - bs.y / 2, bc.z - bs.z / 2),
 				new Vector3(bc.x + bs.x / 2, bc.y - bs.y / 2, bc.z - bs.z / 2),
@@ -419,18 +419,18 @@ namespace TORRALIN.Unity
 			};
 			// The first four lines outline the near face (lower z), the next four the far face,
 			// and the last four join the matching corners.
-			Debug.DrawLine(min[0], min[1], color, duration);
-			Debug.DrawLine(min[1], min[2], color, duration);
-			Debug.DrawLine(min[2], min[3], color, duration);
-			Debug.DrawLine(min[3], min[0], color, duration);
-			Debug.DrawLine(min[4], min[5], color, duration);
-			Debug.DrawLine(min[5], min[6], color, duration);
-			Debug.DrawLine(min[6], min[7], color, duration);
-			Debug.DrawLine(min[7], min[4], color, duration);
-			Debug.DrawLine(min[0], min[4], color, duration);
-			Debug.DrawLine(min[1], min[5], color, duration);
-			Debug.DrawLine(min[2], min[6], color, duration);
-			Debug.DrawLine(min[3], min[7], color, duration);
+			Debug.DrawLine(corners[0], corners[1], color, duration);
+			Debug.DrawLine(corners[1], corners[2], color, duration);
+			Debug.DrawLine(corners[2], corners[3], color, duration);
+			Debug.DrawLine(corners[3], corners[0], color, duration);
+			Debug.DrawLine(corners[4], corners[5], color, duration);
+			Debug.DrawLine(corners[5], corners[6], color, duration);
+			Debug.DrawLine(corners[6], corners[7], color, duration);
+			Debug.DrawLine(corners[7], corners[4], color, duration);
+			Debug.DrawLine(corners[0], corners[4], color, duration);
+			Debug.DrawLine(corners[1], corners[5], color, duration);
+			Debug.DrawLine(corners[2], corners[6], color, duration);
+			Debug.DrawLine(corners[3], corners[7], color, duration);
 		}
 		
 		/// <summary>
@@ -448,15 +448,15 @@ namespace TORRALIN.Unity
 			// three edges are drawn; shared edges are drawn more than once.
 			for (int i = 0; i < mesh.triangles.Length; i += 3)
 			{
-				Vector3[] edges =
+				Vector3[] triangle =
 				{
 					mesh.vertices[mesh.triangles[i + 0]] + collider.gameObject.transform.position,
 					mesh.vertices[mesh.triangles[i + 1]] + collider.gameObject.transform.position,
 					mesh.vertices[mesh.triangles[i + 2]] + collider.gameObject.transform.position
 				};
-				Debug.DrawLine(edges[0], edges[1], color, duration);
-				Debug.DrawLine(edges[1], edges[2], color, duration);
-				Debug.DrawLine(edges[2], edges[0], color, duration);
+				Debug.DrawLine(triangle[0], triangle[1], color, duration);
+				Debug.DrawLine(triangle[1], triangle[2], color, duration);
+				Debug.DrawLine(triangle[2], triangle[0], color, duration);
 			}
 		}
 
