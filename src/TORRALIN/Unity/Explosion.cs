@@ -9,7 +9,7 @@ namespace TORRALIN.Unity
 	public class Explosion : MonoBehaviour
 	{
 		private static int Number = 0;
-		private static float Albedo = 0.25f;
+		private static float GrowthFraction = 0.25f;
 
 		private float Size;
 		private float CurrentLife;
@@ -26,7 +26,7 @@ namespace TORRALIN.Unity
 			}
 
 			float scale;
-			float time = TotalLife * Albedo;
+			float time = TotalLife * GrowthFraction;
 
 			// With life 1 s the peak is at 0.25 s; at 0.625 s the scale is 0.5.
 			if (CurrentLife <= time)
