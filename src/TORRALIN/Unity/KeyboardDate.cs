@@ -148,13 +148,11 @@ namespace TORRALIN.Unity
 			TORRALIN.Model.Root.Instance.Users[0].Personas[0].Birthday.Update(this.Date.Day, this.Date.Month, this.Date.Year);
 			
 			// Display age (to check for errors)
-			DateTime ytod = new DateTime(1,1,1);
 			TimeSpan age = DateTime.Now - this.Date;
 			// A birth date after today gives age zero
 			if(age < TimeSpan.Zero) age = TimeSpan.Zero;
 			
-			TORRALIN.Data.Text t = Manager.GetResource(null, "UserAge");
-			t.Update(((ytod + age).Year -1).ToString());
+			Manager.GetResource(null, "UserAge").Update(((DateTime.MinValue + age).Year -1).ToString());
 		}
 	}
 }

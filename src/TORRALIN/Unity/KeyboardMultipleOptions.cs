@@ -105,16 +105,13 @@ namespace TORRALIN.Unity
 			if(key.Values[key.CurrentIndex] == null)
 				return;
 			
-			// Shortcuts
-			string k = key.name;
-			
 			// Default values (default: no option, no changes)
 			int option    = 0;
 			// Keys with no option set, OK among them, keep option 0 and direction 0; they still
 			// push option 0 to Laterality and rebuild the text.
 			int direction = 0;
 			
-			switch(k)
+			switch(key.name)
 			{
 			// This key marks the widget as confirmed (and unselected)
 			case "Key_01":
