@@ -78,13 +78,11 @@ namespace TORRALIN.Unity
 			
 			short[] shortData = new short[floatData.Length];
 			byte[] byteData = new byte[floatData.Length * 2];
-			int rescaleFactor = 32767;
+			int rescaleFactor = short.MaxValue;
 			for (int i = 0; i < floatData.Length; i++)
 			{
 				shortData[i] = (short)(floatData[i] * rescaleFactor);
-				byte[] byteArr = new byte[2];
-				byteArr = System.BitConverter.GetBytes(shortData[i]);
-				byteArr.CopyTo(byteData, i * 2);
+				System.BitConverter.GetBytes(shortData[i]).CopyTo(byteData, i * 2);
 			}
 
 			return byteData;
