@@ -64,9 +64,7 @@ namespace TORRALIN.Unity
 
 			// The tasks execution times and number of errors
 			System.Array taskIds = System.Enum.GetValues(typeof(TaskId));
-			// Assumes exactly 12 TaskId values; adding one without changing this bound leaves it
-			// with no Tasks entry.
-			for (int i = 0; i < 12; i++)
+			for (int i = 0; i < taskIds.Length; i++)
 			{
 				int uc = i / 3;
 				char task = TaskLetters[i % 3];
