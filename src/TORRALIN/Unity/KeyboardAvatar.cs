@@ -251,8 +251,8 @@ namespace TORRALIN.Unity
 				"00" + (this.FigureIndex+1).ToString();
 			
 			// Enable and disable avatar's components
-			foreach(GameObject gameObject in this.Components.Values)
-				if(gameObject.name.Contains("ale")) gameObject.renderer.enabled = gameObject.name == component;
+			foreach(GameObject avatarComponent in this.Components.Values)
+				if(avatarComponent.name.Contains("ale")) avatarComponent.renderer.enabled = avatarComponent.name == component;
 			
 			// Update scale
 			// Laterality value
