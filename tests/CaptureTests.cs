@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Job 7: the photo, salute and avatar keyboards of use case 1.</summary>
+    /// <summary>The photo, salute and avatar keyboards of use case 1.</summary>
     [Collection("Scene")]
     public class CaptureTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Job 3: conditions parsed from text, inherited from enclosing widgets, evaluated in Element.</summary>
+    /// <summary>Conditions parsed from text, inherited from enclosing widgets, evaluated in Element.</summary>
     [Collection("Scene")]
     public class ConditionTests
     {

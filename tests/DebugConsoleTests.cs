@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Job 14: the debug console's log list, node hierarchy and attributes, and debug drawing.</summary>
+    /// <summary>The debug console's log list, node hierarchy and attributes, and debug drawing.</summary>
     [Collection("Scene")]
     public class DebugConsoleTests
     {

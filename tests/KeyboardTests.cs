@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Jobs 5 and 6: the profile fields typed and chosen through their keys, and the SUS answers.</summary>
+    /// <summary>The profile fields typed and chosen through their keys, and the SUS answers.</summary>
     [Collection("Scene")]
     public class KeyboardTests
     {

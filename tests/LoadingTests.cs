@@ -12,7 +12,7 @@ using Xunit;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Job 1: documents load into the model through Document and Serialization.</summary>
+    /// <summary>Documents load into the model through Document and Serialization.</summary>
     public class LoadingTests
     {
         private static Platform Load(string main, params (string name, string text)[] files)

@@ -17,7 +17,7 @@ namespace TORRALIN.Tests
         }
     }
 
-    /// <summary>Job 8: objects moved, turned and resized through the pivot-point manipulator's handles onto their targets.</summary>
+    /// <summary>Objects moved, turned and resized through the pivot-point manipulator's handles onto their targets.</summary>
     [Collection("Scene")]
     public class ManipulationTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Job 10: times per section, use case and task, and errors for a lost marker.</summary>
+    /// <summary>Times per section, use case and task, and errors for a lost marker.</summary>
     [Collection("Scene")]
     public class MetricsTests
     {

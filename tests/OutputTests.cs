@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Job 15: sounds played from the theme, PCM conversion, texture scrolling, delays and the immersive flags.</summary>
+    /// <summary>Sounds played from the theme, PCM conversion, texture scrolling, delays and the immersive flags.</summary>
     [Collection("Scene")]
     public class OutputTests
     {

@@ -12,7 +12,7 @@ using ServerStandIn = TORRALIN.ResultsServer.ResultsServer;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Jobs 7, 10 and 11: photo and recording captured, SUS score, results saved and uploaded.</summary>
+    /// <summary>Photo and recording captured, SUS score, results saved and uploaded.</summary>
     [Collection("Scene")]
     public class ResultsTests
     {

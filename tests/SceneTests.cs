@@ -9,7 +9,7 @@ using Environment = TORRALIN.Model.Environment;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Jobs 2 and 4: the scene built from the document, and pointer input on its widgets.</summary>
+    /// <summary>The scene built from the document, and pointer input on its widgets.</summary>
     [Collection("Scene")]
     public class SceneTests
     {

@@ -5,7 +5,7 @@ using static TORRALIN.Tests.Pointer;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Job 9: generated targets selected by click, crossing or area; the structure's integrity; the countdown and the launch.</summary>
+    /// <summary>Generated targets selected by click, crossing or area; the structure's integrity; the countdown and the launch.</summary>
     [Collection("Scene")]
     public class SelectionTests
     {

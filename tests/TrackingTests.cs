@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TORRALIN.Tests
 {
-    /// <summary>Jobs 12 and 13: the Workbench marker, the AR camera's pose, the trackable handlers.</summary>
+    /// <summary>The Workbench marker, the AR camera's pose, the trackable handlers.</summary>
     [Collection("Scene")]
     public class TrackingTests
     {
