@@ -99,7 +99,7 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             pixels = new Color[width * height];
-            for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color(0, 0, 0, 1);
+            for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.black;
         }
 
         public Color GetPixel(int x, int y)
