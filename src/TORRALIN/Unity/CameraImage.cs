@@ -79,9 +79,9 @@ public class CameraImage : MonoBehaviour {
 
 				// Get Factor By Which To Multiple Texture Size To Convert Into Material Texture
 				if (height > h)
-						scaleFactor = ((float)height) / ((float)h) * scaleFactorMultiplier;  
+						scaleFactor = (float)height / h * scaleFactorMultiplier;  
 				else
-						scaleFactor = ((float)height) / ((float)h) * scaleFactorMultiplier; 
+						scaleFactor = (float)height / h * scaleFactorMultiplier; 
 
 				// Iterate Through Final Image Pixel By Pixel
 				for (int i = 0; i < w; i++) {
